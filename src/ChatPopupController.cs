@@ -249,12 +249,9 @@ public class ChatPopupController : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// The last Button in the array is skipped, so it keeps its state. An empty array does nothing.
-    /// </summary>
     public void EnableButtons(Button[] buttons)
     {
-        for (int i = 0; i < buttons.Length - 1; i++)
+        for (int i = 0; i < buttons.Length; i++)
         {
             buttons[i].enabled = true;
         }
@@ -262,7 +259,7 @@ public class ChatPopupController : MonoBehaviour
 
     public void DisableButtons(Button[] buttons)
     {
-        for (int i = 0; i < buttons.Length - 1; i++)
+        for (int i = 0; i < buttons.Length; i++)
         {
             buttons[i].enabled = false;
         }

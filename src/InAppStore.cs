@@ -225,7 +225,7 @@ public class InAppStore : MonoBehaviour, IBillingListener
             {
                 GetComponent<StoreHandler>().BuyProduct(prodIAP.productId, "subs");
             }
-            else if (prodIAP.type == ProductIAP.ProductType.Consumable)
+            else if (prodIAP.type == ProductIAP.ProductType.InApp)
             {
                 if (BazaarIABEventListener.CanUseBazaarIAB)
                 {

@@ -380,7 +380,7 @@ public class InGameRules : MonoBehaviour
             // Moves the own piece back before the hit piece returns. Otherwise the hit piece would
             // land on FinalSegment while the own piece is still there, and it would become the
             // last one in that list.
-            prepareStartGame.MoveMohreh(mohreh, lastUndo.FinalSegment, lastUndo.StartSegment, isDoneOrUndo: true, isDouble: false);
+            prepareStartGame.MoveMohreh(mohreh, lastUndo.FinalSegment, lastUndo.StartSegment, isFromUndoAction: true, isOppMohrehFromUndoAction: false);
             // A hit sent the opponent's piece to the other side's bar. Its top piece goes back
             // onto the point it was hit from.
             if (lastUndo.HitOpponent)
@@ -397,7 +397,7 @@ public class InGameRules : MonoBehaviour
                         GameAnalytics.NewErrorEvent(GAErrorSeverity.Critical, "Move error: UndoAction line 328 PrepareStartGame.BarState[1].Count < 0 " + e);
                         return;
                     }
-                    prepareStartGame.MoveMohreh(mohrehHited, 24, lastUndo.FinalSegment, isDoneOrUndo: true, isDouble: true);
+                    prepareStartGame.MoveMohreh(mohrehHited, 24, lastUndo.FinalSegment, isFromUndoAction: true, isOppMohrehFromUndoAction: true);
                 }
                 else
                 {
@@ -410,7 +410,7 @@ public class InGameRules : MonoBehaviour
                         GameAnalytics.NewErrorEvent(GAErrorSeverity.Critical, "Move error: UndoAction line 340 PrepareStartGame.BarState[0].Count < 0 " + e);
                         return;
                     }
-                    prepareStartGame.MoveMohreh(mohrehHited, 24, lastUndo.FinalSegment, isDoneOrUndo: true, isDouble: true);
+                    prepareStartGame.MoveMohreh(mohrehHited, 24, lastUndo.FinalSegment, isFromUndoAction: true, isOppMohrehFromUndoAction: true);
                 }
             }
 

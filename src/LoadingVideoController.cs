@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PrepareAmplitude;
 using UnityEngine;
 
 public class LoadingVideoController : MonoBehaviour
@@ -43,7 +42,7 @@ public class LoadingVideoController : MonoBehaviour
                                 {"step", "Start:Complete"}
                             });
 
-            Amplitude.logEvent("Tutorial1", new Dictionary<string, object>
+            PrepareAmplitude.Amplitude.logEvent("Tutorial1", new Dictionary<string, object>
                             {
                                 {"step", "Start:Complete"}
                             });

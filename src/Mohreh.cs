@@ -15,7 +15,7 @@ public class Mohreh
     public float Y;
     public Segment MohrehSegment;
 
-    public Mohreh(float x, float y, Segment mohrehSegment)
+    public Mohreh(float x, float y, Segment mohrehSegment = null)
     {
         X = x;
         Y = y;

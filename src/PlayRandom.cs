@@ -242,7 +242,7 @@ public class PlayRandom : MonoBehaviour
             VsCanvas.SetActive(true);
             AssetBundle assetBundle = GameObject.FindGameObjectWithTag("AssetBundle").GetComponent<AssetBundle>();
             DebugPrint.print("RequestPlayRandom assetBundle.GetRoomAssetBundle");
-            assetBundle.GetRoomAssetBundle(roomId: RoomId, urlAddress: AssetBundle.DynamicRoomsData[RoomId].FileAddress, checkVersion: true, dynamicRoomVersion: AssetBundle.DynamicRoomsData[RoomId].Version);
+            assetBundle.GetRoomAssetBundle(index: 0, roomId: RoomId, roomName: null, prize: null, entryFee: null, locked: null, unlockLevel: null, englishName: null, remainedTime: 0, isTemporary: false, url: AssetBundle.DynamicRoomsData[RoomId].FileAddress, show: true, version: AssetBundle.DynamicRoomsData[RoomId].Version);
         }
     }
     /// <summary>

@@ -17,7 +17,6 @@ using Firebase;
 using Firebase.Crashlytics;
 using Firebase.Analytics;
 using GoogleMobileAds.Api;
-using PrepareAmplitude;
 
 using Firebase.Messaging;
 using GameAnalyticsSDK;
@@ -1523,9 +1522,9 @@ public class PrepareMainMenu : MonoBehaviour
         if (WebSocketTest.IsRelease)
         {
             FirebaseAnalytics.SetUserProperty("userLevel", levelNumber);
-            Amplitude.setUserProperty("userLevel", levelNumber);
+            PrepareAmplitude.Amplitude.setUserProperty("userLevel", levelNumber);
             FirebaseAnalytics.SetUserProperty("userCoin", getCurrentCoinNumberSegment() + "");
-            Amplitude.setUserProperty("userCoin", getCurrentCoinNumberSegment() + "");
+            PrepareAmplitude.Amplitude.setUserProperty("userCoin", getCurrentCoinNumberSegment() + "");
             DebugPrint.print("firebase properties : userLevel :" + levelNumber);
             DebugPrint.print("firebase properties : userCoin :" + getCurrentCoinNumberSegment());
             if (specialOfferJsonData["result"].ToString().ToLower().Equals("true"))
@@ -1541,7 +1540,7 @@ public class PrepareMainMenu : MonoBehaviour
                         if (properties[i][2].ToString().ToLower().Equals("firebase") || properties[i][2].ToString().ToLower().Equals("all"))
                         {
                             FirebaseAnalytics.SetUserProperty(properties[i][0].ToString(), properties[i][1].ToString());
-                            Amplitude.setUserProperty(properties[i][0].ToString(), properties[i][1].ToString());
+                            PrepareAmplitude.Amplitude.setUserProperty(properties[i][0].ToString(), properties[i][1].ToString());
                         }
 
                     }

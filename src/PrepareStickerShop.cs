@@ -103,7 +103,7 @@ public class PrepareStickerShop : MonoBehaviour
                 // flattened so each text stays on a single line.
                 allTextGameObject[j].text = stickerTextJsonData[i][j].ToString().Replace("\n", " ");
 
-                LocalizationSystem.instance.SetLocalizedFont(allTextGameObject[j], null, isCheckHight: true , onlyDynamicJust:true);
+                LocalizationSystem.instance.SetLocalizedFont(allTextGameObject[j], null, isStickerText: true , skipForCapline:true);
             }
 
             RTLTextMeshPro packNameText = _stickerShopItems[i].transform.Find("PackNameText").GetComponent<RTLTextMeshPro>();
@@ -374,7 +374,7 @@ public class PrepareStickerShop : MonoBehaviour
         // A balance equal to the price is enough. Otherwise no request is sent.
         if (price <= userCoinNumber)
         {
-            SendWsCommand.BuySticker(id);
+            SendWsCommand.BuySticker(id, days);
             // The loading overlay stays up until something else hides it after the server replies.
             prepareMainMenu.ShowLoading();
 

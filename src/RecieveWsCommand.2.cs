@@ -11,10 +11,7 @@ using UnityEngine.Purchasing;
 using GoogleMobileAds.Api;
 using GoogleMobileAds.Common;
 using vexe.DeepCopy;
-using BroadcastInGameDepot;
-using DefaultNamespace;
 using DG.Tweening;
-using UI.PreGame;
 
 
 

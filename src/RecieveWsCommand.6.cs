@@ -4,7 +4,6 @@ using FlurrySDK;
 using GameAnalyticsSDK;
 using UnityEngine;
 using WebSocketSharp;
-using View;
 using Firebase.Analytics;
 using Assets.SimpleAndroidNotifications;
 

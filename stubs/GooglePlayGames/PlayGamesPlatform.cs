@@ -1,0 +1,76 @@
+// Stand-in for Google Play Games plugin 0.10.x (GooglePlayGames, GooglePlayGames.BasicApi; no Play
+// services here). Sign-in succeeds only for the device account that DeviceAccount names (the
+// GPG_ACCOUNT environment variable unless set in code): an e-mail, or a player id. With no account
+// it fails as a cancelled sign-in. The callback is made synchronously on the calling thread.
+using System;
+using GooglePlayGames.BasicApi;
+
+namespace GooglePlayGames.BasicApi
+{
+    public enum SignInInteractivity { NoPrompt, CanPromptAlways, CanPromptOnce }
+    public enum SignInStatus { Success, UiSignInRequired, DeveloperError, NetworkError, InternalError, Canceled, AlreadyInProgress, Failed, NotAuthenticated }
+
+    public class PlayGamesClientConfiguration
+    {
+        public bool EnableRequestEmail { get; private set; }
+
+        public class Builder
+        {
+            bool email;
+            public Builder RequestEmail() { email = true; return this; }
+            public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration { EnableRequestEmail = email }; }
+        }
+    }
+}
+
+namespace GooglePlayGames
+{
+    public class PlayGamesPlatform
+    {
+        static string deviceAccount;
+        static bool deviceAccountSet;
+        static PlayGamesClientConfiguration configuration = new PlayGamesClientConfiguration();
+        static readonly PlayGamesPlatform instance = new PlayGamesPlatform();
+
+        /// <summary>The Google account signed in on this device: an e-mail or a player id; null or empty for none.
+        /// Defaults to the GPG_ACCOUNT environment variable.</summary>
+        public static string DeviceAccount
+        {
+            get { return deviceAccountSet ? deviceAccount : Environment.GetEnvironmentVariable("GPG_ACCOUNT"); }
+            set { deviceAccount = value; deviceAccountSet = true; }
+        }
+
+        public static bool DebugLogEnabled { get; set; }
+        public static PlayGamesPlatform Instance { get { return instance; } }
+        public static void InitializeInstance(PlayGamesClientConfiguration config) { configuration = config; }
+        public static PlayGamesPlatform Activate() { return instance; }
+
+        string signedIn;
+
+        public void Authenticate(SignInInteractivity interactivity, Action<SignInStatus> callback)
+        {
+            string account = DeviceAccount;
+            signedIn = string.IsNullOrEmpty(account) ? null : account.Trim();
+            callback?.Invoke(signedIn != null ? SignInStatus.Success : SignInStatus.Canceled);
+        }
+
+        public void SignOut() { signedIn = null; }
+
+        public string GetUserEmail()
+        {
+            if (signedIn == null || !configuration.EnableRequestEmail) return null;
+            return signedIn.Contains("@") ? signedIn : signedIn + "@gmail.com";
+        }
+
+        public string GetUserId()
+        {
+            if (signedIn == null) return null;
+            if (!signedIn.Contains("@")) return signedIn;
+            uint h = 2166136261;
+            foreach (char c in signedIn.ToLowerInvariant()) h = (h ^ c) * 16777619;
+            return "g" + h.ToString("D10");
+        }
+
+        public string GetUserDisplayName() { return signedIn == null ? null : signedIn.Split('@')[0]; }
+    }
+}
