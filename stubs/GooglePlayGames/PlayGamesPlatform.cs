@@ -2,8 +2,11 @@
 // services here). Sign-in succeeds only for the device account that DeviceAccount names (the
 // GPG_ACCOUNT environment variable unless set in code): an e-mail, or a player id. With no account
 // it fails as a cancelled sign-in. The callback is made synchronously on the calling thread.
+// Activate makes it Social.Active, so Social.localUser shows the signed-in player.
 using System;
 using GooglePlayGames.BasicApi;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames.BasicApi
 {
@@ -25,7 +28,7 @@ namespace GooglePlayGames.BasicApi
 
 namespace GooglePlayGames
 {
-    public class PlayGamesPlatform
+    public class PlayGamesPlatform : ISocialPlatform
     {
         static string deviceAccount;
         static bool deviceAccountSet;
@@ -43,9 +46,14 @@ namespace GooglePlayGames
         public static bool DebugLogEnabled { get; set; }
         public static PlayGamesPlatform Instance { get { return instance; } }
         public static void InitializeInstance(PlayGamesClientConfiguration config) { configuration = config; }
-        public static PlayGamesPlatform Activate() { return instance; }
+        public static PlayGamesPlatform Activate() { Social.Active = instance; return instance; }
 
         string signedIn;
+        readonly LocalUser user;
+        PlayGamesPlatform() { user = new LocalUser(this); }
+
+        public ILocalUser localUser { get { return user; } }
+        public void Authenticate(ILocalUser unused, Action<bool> callback) { user.Authenticate(callback); }
 
         public void Authenticate(SignInInteractivity interactivity, Action<SignInStatus> callback)
         {
@@ -72,5 +80,17 @@ namespace GooglePlayGames
         }
 
         public string GetUserDisplayName() { return signedIn == null ? null : signedIn.Split('@')[0]; }
+
+        sealed class LocalUser : ILocalUser
+        {
+            readonly PlayGamesPlatform platform;
+            public LocalUser(PlayGamesPlatform platform) { this.platform = platform; }
+            public bool authenticated { get { return platform.signedIn != null; } }
+            public string userName { get { return platform.GetUserDisplayName() ?? ""; } }
+            public string id { get { return platform.GetUserId() ?? "0"; } }
+            public UserState state { get { return authenticated ? UserState.Online : UserState.Offline; } }
+            public void Authenticate(Action<bool> callback)
+            { platform.Authenticate(SignInInteractivity.CanPromptOnce, s => callback?.Invoke(s == SignInStatus.Success)); }
+        }
     }
 }

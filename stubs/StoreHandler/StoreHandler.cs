@@ -33,12 +33,7 @@ public class StoreHandler : MonoBehaviour
     static readonly List<PurchaseIAP> owned = new List<PurchaseIAP>();
     static int orders;
 
-    IBillingListener Listener()
-    {
-        foreach (var c in GetComponents<MonoBehaviour>())
-            if (c is IBillingListener l) return l;
-        return null;
-    }
+    IBillingListener Listener() { return GetComponent<IBillingListener>(); }
 
     void Start()
     {

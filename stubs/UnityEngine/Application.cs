@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { English = 10, Persian = 43, Unknown = 42 }
 
     public static class Application
     {
@@ -19,19 +18,13 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
-        public static event Action quitting;
-        public static event Action<bool> focusChanged;
 
         public static string version { get; internal set; } = "1.0";
         public static string identifier { get; internal set; } = "com.company.product";
-        public static string productName { get; internal set; } = "Backgammon";
-        public static string companyName { get; internal set; } = "Company";
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.Android;
         public static bool isEditor { get; internal set; }
         public static bool isPlaying { get { return !Engine.hasQuit; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
 
@@ -39,7 +32,7 @@ namespace UnityEngine
         {
             get
             {
-                if (string.IsNullOrEmpty(dataFolder)) dataFolder = Path.Combine(Path.GetTempPath(), "unity-standin", productName);
+                if (string.IsNullOrEmpty(dataFolder)) dataFolder = Path.Combine(Path.GetTempPath(), "unity-standin", "player-data");
                 Directory.CreateDirectory(dataFolder);
                 return dataFolder;
             }
@@ -48,7 +41,6 @@ namespace UnityEngine
         {
             get { var p = Path.Combine(persistentDataPath, "cache"); Directory.CreateDirectory(p); return p; }
         }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
         // Every URL the game opened, in order (the host and tests read it).
         public static IReadOnlyList<string> OpenedURLs { get { return openedUrls; } }
@@ -64,7 +56,9 @@ namespace UnityEngine
 
         public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod)
         {
-            Engine.context.Post(s => delegateMethod(SystemInfo.deviceUniqueIdentifier, false, ""), null);
+            // A stable id per device, in the advertising id's GUID form.
+            var id = new Guid(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier))).ToString();
+            Engine.context.Post(s => delegateMethod(id, true, ""), null);
             return true;
         }
 
@@ -73,11 +67,9 @@ namespace UnityEngine
             logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
             if (mainThread) logMessageReceived?.Invoke(condition, stackTrace, type);
         }
-        internal static void RaiseQuitting() { quitting?.Invoke(); }
-        internal static void RaiseFocus(bool f) { focusChanged?.Invoke(f); }
         internal static void ClearHooks()
         {
-            logMessageReceived = null; logMessageReceivedThreaded = null; quitting = null; focusChanged = null;
+            logMessageReceived = null; logMessageReceivedThreaded = null;
             lock (openedUrls) openedUrls.Clear();
         }
     }
@@ -136,15 +128,9 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        public static Vector3 mousePosition { get; internal set; }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKey(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButton(int button) { return down.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
-        public static int touchCount { get { return 0; } }
 
         internal static void Press(KeyCode key) { lock (queued) queued.Add(key); }
         internal static void BeginFrame()
@@ -155,7 +141,7 @@ namespace UnityEngine
             lock (queued) { down.UnionWith(queued); queued.Clear(); }
             up.ExceptWith(down);
         }
-        internal static void Reset() { lock (queued) queued.Clear(); down.Clear(); up.Clear(); mousePosition = default(Vector3); }
+        internal static void Reset() { lock (queued) queued.Clear(); down.Clear(); up.Clear(); }
     }
 
     public static class SystemInfo
@@ -166,23 +152,24 @@ namespace UnityEngine
         {
             get
             {
-                if (deviceId != null) return deviceId;
-                var file = Path.Combine(Application.persistentDataPath, "device-id.txt");
-                if (File.Exists(file)) deviceId = File.ReadAllText(file).Trim();
-                if (string.IsNullOrEmpty(deviceId))
+                lock (typeof(SystemInfo))
                 {
-                    deviceId = Guid.NewGuid().ToString("N");
-                    File.WriteAllText(file, deviceId);
+                    if (deviceId != null) return deviceId;
+                    var file = Path.Combine(Application.persistentDataPath, "device-id.txt");
+                    string id = File.Exists(file) ? File.ReadAllText(file).Trim() : "";
+                    if (id.Length == 0)
+                    {
+                        id = Guid.NewGuid().ToString("N");
+                        File.WriteAllText(file, id);
+                    }
+                    return deviceId = id;
                 }
-                return deviceId;
             }
         }
         public static string deviceModel { get; internal set; } = "Generic Android Phone";
         public static string deviceName { get; internal set; } = "<unknown>";
         public static string operatingSystem { get; internal set; } = "Android OS 13 / API-33";
-        public static int systemMemorySize { get; internal set; } = 4096;
-        public static string graphicsDeviceName { get; internal set; } = "Stand-in GPU";
-        internal static void Reset() { deviceId = null; }
+        internal static void Reset() { lock (typeof(SystemInfo)) deviceId = null; }
     }
 
     // ---- attributes ----

@@ -132,8 +132,6 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
     }
 
-    public class Font : Object { }
-    public class Shader : Object { }
     public class RuntimeAnimatorController : Object { }
 
     public static class Resources

@@ -98,6 +98,7 @@ namespace UnityEngine
             if (suspend > 0 || go == null || go.destroyed || go.dying) return;
             foreach (var c in go.components.ToArray())
             {
+                if (go.dying || go.destroyed) return;
                 if (c.destroyed || !(c is Behaviour b)) continue;
                 var mb = b as MonoBehaviour;
                 if (mb != null && !mb.awoken && go.activeInHierarchy)
@@ -399,6 +400,7 @@ namespace UnityEngine
                 pendingDestroy.RemoveAll(p => p.Key == null);
             }
             activeScene = index;
+            Time.levelLoadTime = Time.time;
             suspend++;
             try { scenes[index].Value?.Invoke(); }
             catch (Exception e) { Debug.LogException(e); }

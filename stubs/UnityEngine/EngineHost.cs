@@ -49,7 +49,8 @@ namespace UnityEngine
             Engine.RunRuntimeInit(false);
         }
 
-        // One frame: clocks; pending scene load; Start; FixedUpdate (as many steps as the time allows);
+        // One frame: clocks (Time.time += delta * timeScale, not capped; FixedUpdate steps are capped by
+        // Time.maximumDeltaTime); pending scene load; Start; FixedUpdate (as many steps as the time allows);
         // Update; queued async continuations; coroutines; Invoke timers; LateUpdate; end-of-frame coroutines;
         // deferred Destroy; a requested Quit. Must be called on the thread that called Start.
         public static void Frame(float deltaSeconds)
@@ -60,7 +61,7 @@ namespace UnityEngine
             Time.unscaledDeltaTime = deltaSeconds;
             Time.unscaledTime += deltaSeconds;
             Time.realtimeSinceStartup += deltaSeconds;
-            float scaled = Math.Min(deltaSeconds, Time.maximumDeltaTime) * Time.timeScale;
+            float scaled = deltaSeconds * Time.timeScale;
             Time.deltaTime = scaled;
             Time.time += scaled;
             Input.BeginFrame();
@@ -69,7 +70,7 @@ namespace UnityEngine
             {
                 Engine.ApplyPendingLoads();
                 Engine.RunStarts();
-                Time.fixedAccumulator += scaled;
+                Time.fixedAccumulator += Math.Min(scaled, Time.maximumDeltaTime);
                 while (Time.fixedDeltaTime > 0 && Time.fixedAccumulator >= Time.fixedDeltaTime)
                 {
                     Time.fixedAccumulator -= Time.fixedDeltaTime;
@@ -96,16 +97,14 @@ namespace UnityEngine
         {
             foreach (var mb in Engine.behaviours.ToArray())
                 if (!mb.destroyed && mb.awoken && mb.gameObject.activeInHierarchy) Engine.Call(mb, "OnApplicationPause", paused);
-            Application.RaiseFocus(!paused);
         }
 
-        // OnApplicationQuit on every live component, Application.quitting, then every object is destroyed.
+        // OnApplicationQuit on every live component, then every object is destroyed.
         public static void Quit()
         {
             if (Engine.hasQuit) return;
             foreach (var mb in Engine.behaviours.ToArray())
                 if (!mb.destroyed && mb.awoken) Engine.Call(mb, "OnApplicationQuit");
-            Application.RaiseQuitting();
             foreach (var r in Engine.roots.ToArray()) Engine.DestroyNow(r);
             Engine.hasQuit = true;
         }

@@ -1,10 +1,7 @@
 // Stand-ins that make the namespaces src imports exist (the engine is not on this machine); they hold nothing src calls.
 namespace UnityEngine.U2D
 {
-    public class SpriteAtlas : UnityEngine.Object
-    {
-        public Sprite GetSprite(string name) { return (Sprite)Resources.Placeholder(typeof(Sprite), name); }
-    }
+    internal sealed class U2DNamespace { }
 }
 
 namespace UnityEngine.Serialization

@@ -33,7 +33,7 @@ namespace UnityEngine.Networking
         {
             get
             {
-                if (bundle == null && isDone && bytes != null) bundle = new AssetBundle { name = System.IO.Path.GetFileName(new Uri(url).AbsolutePath) };
+                if (bundle == null && isDone && bytes != null) bundle = new AssetBundle { name = url.Substring(url.LastIndexOf('/') + 1) };
                 return bundle;
             }
         }
@@ -43,29 +43,10 @@ namespace UnityEngine.Networking
         }
     }
 
-    public sealed class DownloadHandlerTexture : DownloadHandler
-    {
-        public Texture2D texture { get { var t = new Texture2D(2, 2); if (bytes != null) t.LoadImage(bytes); return t; } }
-        public static Texture2D GetContent(UnityWebRequest www) { return ((DownloadHandlerTexture)www.downloadHandler).texture; }
-    }
-
-    public class UploadHandler : IDisposable
-    {
-        internal byte[] payload;
-        public byte[] data { get { return payload; } }
-        public string contentType { get; set; }
-        public void Dispose() { }
-    }
-
-    public sealed class UploadHandlerRaw : UploadHandler
-    {
-        public UploadHandlerRaw(byte[] data) { payload = data; }
-    }
-
     public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST";
+        public const string kHttpVerbGET = "GET";
         static readonly HttpClient client = new HttpClient();
 
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -73,7 +54,6 @@ namespace UnityEngine.Networking
         public string method { get; set; } = kHttpVerbGET;
         public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; set; }
-        public UploadHandler uploadHandler { get; set; }
         public Result result { get; private set; }
         public string error { get; private set; }
         public long responseCode { get; private set; }
@@ -85,17 +65,12 @@ namespace UnityEngine.Networking
         public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
-        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
+        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler)
         {
-            this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler;
+            this.url = url; this.method = method; this.downloadHandler = downloadHandler;
         }
 
-        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var up = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" };
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), up);
-        }
+        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer()); }
 
         public void SetRequestHeader(string name, string value) { headers[name] = value; }
         public string GetResponseHeader(string name) { return null; }
@@ -109,13 +84,7 @@ namespace UnityEngine.Networking
                 try
                 {
                     var msg = new HttpRequestMessage(new HttpMethod(method), url);
-                    if (uploadHandler != null)
-                    {
-                        msg.Content = new ByteArrayContent(uploadHandler.payload ?? new byte[0]);
-                        if (uploadHandler.contentType != null) msg.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
-                    }
-                    foreach (var h in headers)
-                        if (!msg.Headers.TryAddWithoutValidation(h.Key, h.Value) && msg.Content != null) msg.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                    foreach (var h in headers) msg.Headers.TryAddWithoutValidation(h.Key, h.Value);
                     using (var cts = new System.Threading.CancellationTokenSource(timeout > 0 ? TimeSpan.FromSeconds(timeout) : TimeSpan.FromMinutes(5)))
                     using (var resp = await client.SendAsync(msg, cts.Token))
                     {
@@ -150,12 +119,7 @@ namespace UnityEngine.Networking
         public static UnityWebRequest GetAssetBundle(string uri, uint crc) { return GetAssetBundle(uri, 0u, crc); }
         public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc)
         {
-            return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
+            return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc));
         }
-    }
-
-    public static class UnityWebRequestTexture
-    {
-        public static UnityWebRequest GetTexture(string uri) { return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(), null); }
     }
 }

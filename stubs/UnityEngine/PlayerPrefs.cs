@@ -21,13 +21,17 @@ namespace UnityEngine
                 if (values != null) return values;
                 values = new Dictionary<string, object>();
                 if (!File.Exists(FilePath)) return values;
-                using (var doc = JsonDocument.Parse(File.ReadAllText(FilePath)))
-                    foreach (var p in doc.RootElement.EnumerateObject())
-                    {
-                        var kind = p.Value.GetProperty("type").GetString();
-                        var v = p.Value.GetProperty("value");
-                        values[p.Name] = kind == "int" ? v.GetInt32() : kind == "float" ? (object)v.GetSingle() : v.GetString();
-                    }
+                try
+                {
+                    using (var doc = JsonDocument.Parse(File.ReadAllText(FilePath)))
+                        foreach (var p in doc.RootElement.EnumerateObject())
+                        {
+                            var kind = p.Value.GetProperty("type").GetString();
+                            var v = p.Value.GetProperty("value");
+                            values[p.Name] = kind == "int" ? v.GetInt32() : kind == "float" ? (object)v.GetSingle() : v.GetString();
+                        }
+                }
+                catch (System.Exception e) { Debug.LogWarning("PlayerPrefs file unreadable, starting empty: " + e.Message); }
                 return values;
             }
         }
