@@ -1,0 +1,82 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Runs the program as the README starts it: the stand-in game server once for the whole run, and
+// the player with a script of typed commands and a data folder of its own (a fresh guest unless a
+// test hands the same folder to a second start).
+public static class Game
+{
+    static Process server;
+    static readonly string Root = FindRoot();
+    static readonly string Config = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
+
+    static string FindRoot()
+    {
+        var d = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(d.FullName, "Backgammon.sln"))) d = d.Parent;
+        return d.FullName;
+    }
+
+    static string Dll(string project, string name)
+    {
+        return Path.Combine(Root, project, "bin", Config, "net10.0", name + ".dll");
+    }
+
+    public static void StartServer()
+    {
+        if (server != null) return;
+        server = Start(Dll("stubs/GameServer", "GameServer"), "--robot-delay-ms", "150", "--match-wait-ms", "300", "--vs-delay-ms", "500");
+        server.OutputDataReceived += (s, e) => { };
+        server.BeginOutputReadLine();
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(); } catch (InvalidOperationException) { } };
+        for (int i = 0; i < 100; i++)
+        {
+            try { using (new TcpClient("localhost", 8085)) return; }
+            catch (SocketException) { Thread.Sleep(100); }
+        }
+        throw new TimeoutException("the stand-in server did not start");
+    }
+
+    static Process Start(string dll, params string[] args)
+    {
+        var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+        info.ArgumentList.Add(dll);
+        foreach (var a in args) info.ArgumentList.Add(a);
+        return Process.Start(info);
+    }
+
+    public static string NewData()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "backgammon-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    // Plays one start of the program with these commands and returns what it printed.
+    public static string PlayIn(string market, string data, params string[] commands)
+    {
+        StartServer();
+        var p = Start(Dll("player", "Player"), "--quiet", "--market", market, "--data", data);
+        var output = p.StandardOutput.ReadToEndAsync();
+        foreach (var c in commands) p.StandardInput.WriteLine(c);
+        p.StandardInput.WriteLine("quit");
+        p.StandardInput.Close();
+        if (!p.WaitForExit(300000)) { p.Kill(); throw new TimeoutException("the player did not quit:\n" + output.Result); }
+        return output.Result;
+    }
+
+    public static string Play(string data, params string[] commands) { return PlayIn("CafeBazaar", data, commands); }
+
+    // Each `until` command must have printed ok.
+    public static void AssertReached(string output)
+    {
+        output = output.Replace("\r", "");
+        Assert.True(output.Contains("\nok") && !output.Contains("\ntimeout"), output);
+    }
+}
