@@ -7,7 +7,7 @@ public class BazaarIABEventListener : MonoBehaviour {
     /// Full product catalogue sent to queryInventory. A product missing from this list is not
     /// reported back as owned, so an earlier purchase of it is never sent for validation.
     /// </summary>
-    private string[] skus = new string[]
+    internal static string[] skus = new string[]
     {
         "ShopCoinPack1",
         "ShopCoinPack2",
