@@ -5,8 +5,7 @@ using UnityEngine;
 /// <summary>
 /// The Myket twin of BazaarIABEventListener, on the same GameObject as InAppStore. While the
 /// market is Myket it queries Bazaar's product catalogue, sets canUseMyketIAB once the inventory
-/// query answers, and sends owned and
-/// new purchases to the server for validation.
+/// query answers, and sends owned and new purchases to the server for validation.
 /// </summary>
 public class MyketIABEventListener : MonoBehaviour {
     /// <summary>
