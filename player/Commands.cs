@@ -25,11 +25,14 @@ public static class Commands
 
     public const string Help =
         "press <object>            click a Button (its listeners); <object> is a name, tag or name/child/path\n" +
-        "call <object> <Component> <Method> [args]   call a public method of a live component\n" +
+        "call <object> <Component> <Method> [args]   call a public method of a live component (an object argument by its name)\n" +
+        "type <object> <text>      type text into an input field\n" +
+        "push <key=value; ...>     a push message (Firebase data) reaches the device\n" +
         "drag <pieceId 1-30> <point 0-23|off>        drag a piece onto a board point (client's numbering)\n" +
         "moves | board | texts | scene               legal drags now / the board / visible texts / active scene\n" +
         "auto                      one step of the local turn: roll, the first legal move (drag, or tap in the tutorial), or done\n" +
-        "key <KeyCode> | wait <s> | until <s> <text> | pause | resume | quit";
+        "key <KeyCode> | wait <s> | until <s> <text> | pause | resume | quit\n" +
+        "pay <bazaar|myket|subs|google>   tests only: that store stand-in takes the next purchase as paid";
 
     public static void Init()
     {
@@ -77,16 +80,33 @@ public static class Commands
             case "auto": Auto(); break;
             case "texts": foreach (var t in Texts()) Say(t); break;
             case "scene": Say(SceneManager.GetActiveScene().name); break;
+            case "push": Push(string.Join(" ", w.Skip(1))); break;
+            case "type": TypeText(w[1], string.Join(" ", w.Skip(2))); break;
             case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Step(); break;
             case "wait": Wait(Num(w[1]), null); break;
             case "until": Say(Wait(Num(w[1]), string.Join(" ", w.Skip(2))) ? "ok" : "timeout"); break;
             case "pause": EngineHost.Pause(true); break;
             case "resume": EngineHost.Pause(false); break;
             case "quit": EngineHost.Quit(); return false;
+            case "pay": Pay(w[1]); break;
             case "help": Say(Help); break;
             default: Say("unknown command; " + Help); break;
         }
         return !EngineHost.HasQuit;
+    }
+
+    // The tests' switch: the store stand-ins answer unpaid unless a test pays for the next purchase.
+    static void Pay(string store)
+    {
+        switch (store.ToLowerInvariant())
+        {
+            case "bazaar": BazaarPlugin.BazaarIAB.TestPaysNextPurchase = true; break;
+            case "myket": MyketPlugin.MyketIAB.TestPaysNextPurchase = true; break;
+            case "subs": StoreHandler.TestPaysNextPurchase = true; break;
+            case "google": UnityEngine.Purchasing.UnityPurchasing.TestPaysNextPurchase = true; break;
+            default: Say("usage: pay <bazaar|myket|subs|google>"); return;
+        }
+        Say("the next " + store + " purchase is paid");
     }
 
     static void Say(string s) { Out.WriteLine(s); Out.Flush(); }
@@ -130,6 +150,23 @@ public static class Commands
         Step();
     }
 
+    // A push message reaching the device: its data pairs "key=value; key=value ...".
+    static void Push(string data)
+    {
+        var m = new Firebase.Messaging.FirebaseMessage { From = "host", MessageType = "data" };
+        foreach (var kv in data.Split(';').Select(x => x.Split(new[] { '=' }, 2)).Where(x => x.Length == 2)) m.Data[kv[0].Trim()] = kv[1].Trim();
+        Guard(() => Firebase.Messaging.FirebaseMessaging.Deliver(m));
+        Step();
+    }
+
+    // Types into an input field (the on-screen keyboard's part).
+    static void TypeText(string what, string text)
+    {
+        var g = Find(what);
+        var f = g == null ? null : g.GetComponent<TMPro.TMP_InputField>();
+        if (f == null) Say("no input field " + what); else f.text = text;
+    }
+
     static void Call(string what, string component, string method, string[] args)
     {
         var g = Find(what);
@@ -143,7 +180,7 @@ public static class Commands
         for (int i = 0; i < ps.Length; i++)
         {
             var pt = ps[i].ParameterType;
-            values[i] = i >= args.Length ? ps[i].DefaultValue : pt.IsEnum ? Enum.Parse(pt, args[i], true) : Convert.ChangeType(args[i], pt, CultureInfo.InvariantCulture);
+            values[i] = i >= args.Length ? ps[i].DefaultValue : typeof(Component).IsAssignableFrom(pt) ? Find(args[i])?.GetComponent(pt) : pt.IsEnum ? Enum.Parse(pt, args[i], true) : Convert.ChangeType(args[i], pt, CultureInfo.InvariantCulture);
         }
         var r = Guard(() => m.Invoke(c, values));
         if (r is IEnumerator e && c is MonoBehaviour mb) mb.StartCoroutine(e);

@@ -17,7 +17,8 @@ public static class Program
             if (args[i] == "--market" && i + 1 < args.Length) market = args[++i];
             else if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
             else if (args[i] == "--quiet") EngineHost.LogToConsole = false;
-            else { Console.Error.WriteLine("usage: Player [--market CafeBazaar|GooglePlay|NoBazaar|Myket|itunes|noBazaarGoogle|GlobalGooglePlay] [--data DIR] [--quiet]\n" + Commands.Help); return 2; }
+            else if (args[i] == "--installed" && i + 1 < args.Length) EngineHost.InstalledApps.UnionWith(args[++i].Split(','));
+            else { Console.Error.WriteLine("usage: Player [--market CafeBazaar|GooglePlay|NoBazaar|Myket|itunes|noBazaarGoogle|GlobalGooglePlay] [--data DIR] [--installed PKG,PKG] [--quiet]\n" + Commands.Help); return 2; }
         }
         if (string.IsNullOrEmpty(data))
         {

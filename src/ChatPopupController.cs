@@ -171,7 +171,7 @@ public class ChatPopupController : MonoBehaviour
                 LocalizationSystem.instance.SetLocalizedFont(coinNumberText);
                 chatPackRemainedTimeTexts[i].gameObject.SetActive(false);
                 chatPackLockImages[i].gameObject.SetActive(true);
-                // A locked pack keeps its last button usable (see DisableButtons).
+                // A locked pack has every sticker button disabled.
                 DisableButtons(chatButtons);
             }
         }
@@ -198,7 +198,8 @@ public class ChatPopupController : MonoBehaviour
         for (int i = 0; i < chatPackGameObjects.Length; i++)
         {
             chatPackGameObjects[i].SetActive(false);
-            Button[] chatButtons = chatPackGameObjects[i].GetComponentsInChildren<Button>();
+            // The pack was just hidden, so its buttons and texts are looked up with inactive ones included.
+            Button[] chatButtons = chatPackGameObjects[i].GetComponentsInChildren<Button>(true);
             // The free pack wires every Button it finds. Paid packs wire exactly the first 12.
             if (i == 0)
             {
@@ -227,7 +228,7 @@ public class ChatPopupController : MonoBehaviour
                     chatButtons[j].onClick.RemoveAllListeners();
                     chatButtons[j].onClick.AddListener(() => { SendChatAction(tmpJ, tmpI); });
                     chatButtons[j].onClick.AddListener(() => { UseStickerAnalyticEvent(tmpJ, tmpI); });
-                    RTLTextMeshPro stickerText = chatButtons[tmpJ].GetComponentInChildren<RTLTextMeshPro>();
+                    RTLTextMeshPro stickerText = chatButtons[tmpJ].GetComponentInChildren<RTLTextMeshPro>(true);
                     stickerText.text = StickersTextJsonData[i - 1][j].ToString();
                     // The global Google Play build uses a smaller sticker font.
                     if(WebSocketTest.CurrentMarketName.Equals(WebSocketTest.GlobalGooglePlayMarketName))

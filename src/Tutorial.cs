@@ -118,6 +118,7 @@ public class Tutorial : MonoBehaviour
     {
         _tutorialCanvasGameObject.SetActive(false);
         _iKnowBackgammonButtonGameObject.SetActive(false);
+        _skippedTutorial = true;
     }
 
     public void ResetGameElementsParent()

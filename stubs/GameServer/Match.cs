@@ -224,7 +224,7 @@ namespace GameServer
 
     public class Match
     {
-        public int Id, Turn, TurnNumber, Cube = 1, CubeOwner = -1, DoubleFrom = -1, Winner = -1, Seq, RematchFrom = -1, TutorialRolls, Offers;
+        public int Id, Turn, TurnNumber, Cube = 1, CubeOwner = -1, DoubleFrom = -1, Winner = -1, Seq, RematchFrom = -1, Offers;
         public JsonData Room; public string Mode = "normal", March = "none", Reason = "";
         public Side[] S = new Side[2];
         public Board B;
@@ -391,6 +391,8 @@ namespace GameServer
             // Opening roll: one die each, the higher one moves first with both (the tutorial's host starts).
             int a, b;
             do { a = Rng.Next(1, 7); b = Rng.Next(1, 7); } while (a == b);
+            // A player's first real match (only tutorials played before) opens with the client's drag lesson: piece 13 moves 5 then 6.
+            if (m.Mode == "normal" && m.S[0].P != null && m.S[0].P.MatchCount == m.S[0].P.Tutorials) { a = 6; b = 5; }
             m.Turn = m.Mode == "normal" ? (a > b ? 0 : 1) : 0;
             m.TurnNumber = 1;
             Roll(m, a, b);
@@ -404,8 +406,10 @@ namespace GameServer
         // ---- turns ----
         static void Roll(Match m, int a, int b)
         {
-            var script = Data["tutorial"]["hostDice"];
-            if (m.Mode != "normal" && m.Turn == 0 && m.TutorialRolls < script.Count) { a = (int)script[m.TutorialRolls][0]; b = (int)script[m.TutorialRolls][1]; m.TutorialRolls++; }
+            // The tutorial deals each side its scripted k-th roll: each piece Tutorial.cs has the player tap must find a legal die.
+            var script = Data["tutorial"][m.Turn == 0 ? "hostDice" : "guestDice"];
+            int k = (m.TurnNumber - 1) / 2;
+            if (m.Mode != "normal" && k < script.Count) { a = (int)script[k][0]; b = (int)script[k][1]; }
             m.Dice = new[] { a, b };
             m.Rolled = false;
             m.Plays = Rules.Plays(m.B, m.Turn, a, b);
@@ -623,6 +627,7 @@ namespace GameServer
                 int maxBefore = Players.MaxXp(p.Level);
                 Players.AddXp(p, sum + marchXp);
                 p.MatchCount++;
+                if (m.Mode != "normal") p.Tutorials++;
                 if (won) { p.WinCount++; p.Streak++; p.BestStreak = Math.Max(p.BestStreak, p.Streak); if (m.Mult > 1) p.MarchCount++; }
                 else p.Streak = 0;
                 s.Agm = O("coinBefore", s.CoinBefore, "coin", p.Coin, "levelNumberBefore", s.LevelBefore, "levelNumberAfter", p.Level,

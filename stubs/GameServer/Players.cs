@@ -12,14 +12,15 @@ namespace GameServer
 {
     public class Player
     {
-        public int Id, Avatar, Coin, Level = 1, LevelXp, Xp, MatchCount, WinCount, MarchCount, Streak, BestStreak, NameChanges, State;
+        public int Id, Avatar, Coin, Level = 1, LevelXp, Xp, MatchCount, WinCount, MarchCount, Streak, BestStreak, NameChanges, State, Tutorials;
         public string Token, Name, Email, Market = "GlobalGooglePlay";
         public DateTime Created = DateTime.UtcNow;
         public HashSet<int> Avatars = new HashSet<int> { 0 };
         public Dictionary<int, long> Stickers = new Dictionary<int, long>(); // pack id -> end (unix s), 0 = for good
         public Dictionary<string, object> LevelUp;
         public string DailyDay, Daily2xDay, SpinDay, SpinRollDay, VideoDay, AdWatchDay, WeekKey, MonthKey, LeagueClaimWeek;
-        public int VideoAds, AdWatchStep, SpinResult, SecondSpinResult, WeekXp, MonthXp, InviteCount;
+        public int VideoAds, AdWatchStep, SpinResult, SecondSpinResult, WeekXp, MonthXp, InviteCount, InviteSeen;
+        public string LastWeekKey; public int LastWeekXp, SeenLeague; public HashSet<string> ToolTips = new HashSet<string>();
         public bool SecondSpinUsed, Invited, CommentDone, RegisterDismissed;
         public HashSet<string> Offers = new HashSet<string>();
         public Dictionary<string, int> Verified = new Dictionary<string, int>();
@@ -66,10 +67,11 @@ namespace GameServer
         static string Today() { return DateTime.UtcNow.ToString("yyyy-MM-dd"); }
         static string Week() { var d = DateTime.UtcNow; return ISOWeek.GetYear(d) + "-W" + ISOWeek.GetWeekOfYear(d); }
         static string Month() { return DateTime.UtcNow.ToString("yyyy-MM"); }
+        static string LastWeek() { var d = DateTime.UtcNow.AddDays(-7); return ISOWeek.GetYear(d) + "-W" + ISOWeek.GetWeekOfYear(d); }
 
         public static void AddXp(Player p, int xp)
         {
-            if (p.WeekKey != Week()) { p.WeekKey = Week(); p.WeekXp = 0; }
+            if (p.WeekKey != Week()) { p.LastWeekKey = p.WeekKey; p.LastWeekXp = p.WeekXp; p.WeekKey = Week(); p.WeekXp = 0; }
             if (p.MonthKey != Month()) { p.MonthKey = Month(); p.MonthXp = 0; }
             p.Xp += xp; p.WeekXp += xp; p.MonthXp += xp; p.LevelXp += xp;
             while (p.LevelXp >= MaxXp(p.Level))
@@ -86,6 +88,7 @@ namespace GameServer
         {
             if (period == "weekly") return p.WeekKey == Week() ? p.WeekXp : 0;
             if (period == "monthly") return p.MonthKey == Month() ? p.MonthXp : 0;
+            if (period == "lastWeek") return p.WeekKey == LastWeek() ? p.WeekXp : p.LastWeekKey == LastWeek() ? p.LastWeekXp : 0;
             return p.Xp;
         }
 
@@ -151,6 +154,8 @@ namespace GameServer
                 case "resetLevelUp": p.LevelUp = null; break;
                 case "resetShowComment": p.CommentDone = true; break;
                 case "resetShowRegister": p.RegisterDismissed = true; break;
+                case "viewInviteNotification": p.InviteSeen = p.InviteCount; break;
+                case "viewToolTip": p.ToolTips.Add(Str(j, "tooltip", "")); break;
                 default: Matches.Handle(p, comm, j); break;
             }
         }
@@ -177,7 +182,7 @@ namespace GameServer
 
         static readonly Regex EmailRx = new Regex(@"^[^@\s""]+@[^@\s""]+\.[^@\s""]+$");
         static Player ByEmail(string email) { return ById.Values.FirstOrDefault(x => x.Email != null && x.Email.Equals(email, StringComparison.OrdinalIgnoreCase)); }
-        static int NewCode(string email) { int code = Rng.Next(10000, 100000); Log("   [email to " + email + "] your code is " + code); return code; }
+        static int NewCode(string email) { int code = email.EndsWith(Str(Data["testEmail"], "domain", "\n")) ? Int(Data["testEmail"], "code") : Rng.Next(10000, 100000); Log("   [email to " + email + "] your code is " + code); return code; }
 
         static void Register(Player p, JsonData j)
         {
@@ -334,20 +339,20 @@ namespace GameServer
             return list;
         }
 
-        // days 0 = for good at oneTimePrice, otherwise one of the pack's [days, price] tiers.
+        // days 0 (in game) or -1 (the shop) = for good at oneTimePrice, otherwise one of the pack's [days, price] tiers.
         static void BuySticker(Player p, JsonData j)
         {
             int id = Int(j, "sticker", -1), days = Int(j, "days", 0);
             JsonData st = Find("stickers", id);
             int price = -1, tier = -1;
-            if (st != null && days == 0) price = Int(st, "oneTimePrice");
+            if (st != null && days <= 0) price = Int(st, "oneTimePrice");
             else if (st != null) for (int i = 0; i < st["price"].Count; i++) if ((int)st["price"][i][0] == days) { price = (int)st["price"][i][1]; tier = i; }
             if (price < 0) { p.Send(Fail("buySticker", "Unknown sticker pack")); return; }
             if (p.Coin < price) { p.Send(Merge(Fail("buySticker", "not enough coins"), O("packId", id, "daysIndex", Math.Max(tier, 0)))); return; }
             p.Coin -= price;
             long end;
             p.Stickers.TryGetValue(id, out end);
-            p.Stickers[id] = days == 0 || (p.Stickers.ContainsKey(id) && end == 0) ? 0 : Math.Max(end, Now()) + days * 86400L;
+            p.Stickers[id] = days <= 0 || (p.Stickers.ContainsKey(id) && end == 0) ? 0 : Math.Max(end, Now()) + days * 86400L;
             p.Send(O("comm", "buySticker", "result", true, "packId", id, "stickerPrice", price, "playerCoin", p.Coin,
                 "stickers", StickerList(p), "stickersText", Data["stickersText"]));
         }
@@ -416,8 +421,9 @@ namespace GameServer
                     {
                         var steps = Data["adWatch"]["rewards"];
                         if (p.AdWatchDay != Today()) { p.AdWatchDay = Today(); p.AdWatchStep = 0; }
-                        int step = Math.Min(p.AdWatchStep, steps.Count - 1);
-                        coins = int.Parse(steps[step][1].ToString());
+                        if (p.AdWatchStep >= steps.Count) { p.Send(Fail("claimReward", "No more videos today")); return; }
+                        int step = p.AdWatchStep;
+                        coins = (int)steps[step];
                         p.AdWatchStep++;
                         p.Coin += (int)coins;
                         p.Send(O("comm", "claimReward", "result", true, "reward", kind, "rewardCoins", coins, "currentStep", step));
@@ -446,8 +452,8 @@ namespace GameServer
                     break;
                 case "league":
                     {
-                        int rank = Rank(p, "weekly");
-                        if (rank >= 1 && rank <= r["league"].Count && p.LeagueClaimWeek != Week()) { p.LeagueClaimWeek = Week(); coins = (int)r["league"][rank - 1]; }
+                        int prize = LastWeekPrizes(p).Sum();
+                        if (prize > 0 && p.LeagueClaimWeek != Week()) { p.LeagueClaimWeek = Week(); coins = prize; }
                         break;
                     }
                 default: p.Send(Fail("claimReward", "Unknown reward")); return;
@@ -502,7 +508,7 @@ namespace GameServer
         static List<object> Rows(List<Player> players, string period)
         {
             return L(players.Select(x => O("name", x.Name, "avatar", x.Avatar, "xp", PeriodXp(x, period), "levelNumber", x.Level,
-                "coin", x.Coin, "matchCount", x.MatchCount, "winPercent", WinPercent(x), "registerDays", Days(x), "leagueName", "", "medals", 0, "stateMedals", 0, "leagueMedals", 0)));
+                "coin", x.Coin, "matchCount", x.MatchCount, "winPercent", WinPercent(x), "registerDays", Days(x), "leagueName", LeagueName(x), "medals", 0, "stateMedals", 0, "leagueMedals", 0)));
         }
         static object RankOf(Player p, string period) { int r = Rank(p, period); return r == 0 ? null : O("rank", r, "xp", PeriodXp(p, period)); }
         static int WinPercent(Player p) { return p.MatchCount == 0 ? 0 : p.WinCount * 100 / p.MatchCount; }
@@ -520,19 +526,65 @@ namespace GameServer
                 "player", O("name", p.Name, "avatar", p.Avatar, "levelNumber", p.Level, "competition", RankOf(p, "weekly"))));
         }
 
-        // The league/province layout of the other markets: boards filled from the players, every
-        // tab reported locked (the unlocked layout's many texts are not kept here).
+        // The league/province layout of the other markets. A player's league follows their level
+        // (data.json leaderboard.leagues, 1-based, 0 = none); each tab ranks this week's XP among all
+        // players, those of the player's province, or of their league, and unlocks at its level.
+        static int League(Player p) { var ls = Data["leaderboard"]["leagues"]; int i = 0; while (i < ls.Count && Int(ls[i], "minLevel") <= p.Level) i++; return i; }
+        static string LeagueName(Player p) { int l = League(p); return l == 0 ? "" : Str(Data["leaderboard"]["leagues"][l - 1], "name"); }
+        static List<Player> Tab(Player p, string tab, string period)
+        {
+            return Board(period).Where(x => tab == "general" || (tab == "state" ? p.State > 0 && x.State == p.State : League(x) == League(p))).ToList();
+        }
+        static object TabRank(Player p, string tab, string period) { int r = Tab(p, tab, period).IndexOf(p) + 1; return r == 0 ? null : O("rank", r, "xp", PeriodXp(p, period)); }
+        static bool Unlocked(Player p, string tab) { return p.Level >= Int(Data["leaderboard"], tab + "UnlockLevel"); }
+        static readonly string[] Tabs = { "general", "state", "league" };
+        // Last week's prize per tab (data.json leaderboard.prizes.<tab>[rank - 1][1]).
+        static int[] LastWeekPrizes(Player p)
+        {
+            return Tabs.Select(t =>
+            {
+                var pr = Data["leaderboard"]["prizes"][t];
+                int r = Tab(p, t, "lastWeek").IndexOf(p) + 1;
+                return Unlocked(p, t) && r >= 1 && r <= pr.Count ? int.Parse(pr[r - 1][1].ToString()) : 0;
+            }).ToArray();
+        }
+        static long WeekEnd() { var d = DateTime.UtcNow.Date; return new DateTimeOffset(d.AddDays(((8 - (int)d.DayOfWeek) % 7) == 0 ? 7 : (8 - (int)d.DayOfWeek) % 7), TimeSpan.Zero).ToUnixTimeSeconds(); }
+
         static Dictionary<string, object> NewLeaderboard(Player p)
         {
             var lb = Data["leaderboard"];
-            int unlock = Int(lb, "unlockLevel", 3);
-            var state = Rows(Board("weekly").Where(x => p.State > 0 && x.State == p.State).ToList(), "weekly");
-            return O("switchLeaderBoard", Flag(lb, "switchLeaderBoard"), "unlockText", Str(lb, "unlockText"), "showOnboarding", Flag(lb, "showOnboarding"),
-                "states", lb["states"], "medalTitleText", Str(lb, "medalTitleText"),
-                "board", O("board", O("general", Rows("weekly"), "league", Rows("weekly"), "state", state), "allTime", Rows("allTime"),
-                    "boardDetails", O("generalLocked", "true", "stateLocked", "true", "leagueLocked", "true",
-                        "generalUnlockLevel", unlock, "stateUnlockLevel", unlock, "leagueUnlockLevel", unlock)),
-                "player", O("name", p.Name, "avatar", p.Avatar, "levelNumber", p.Level, "general", RankOf(p, "weekly"), "state", null, "league", RankOf(p, "weekly")));
+            var t = lb["texts"];
+            int league = League(p);
+            var details = Merge(O("generalLocked", Unlocked(p, "general") ? "false" : "true", "stateLocked", Unlocked(p, "state") ? "false" : "true",
+                "leagueLocked", Unlocked(p, "league") ? "false" : "true", "generalUnlockLevel", Int(lb, "generalUnlockLevel"),
+                "stateUnlockLevel", Int(lb, "stateUnlockLevel"), "leagueUnlockLevel", Int(lb, "leagueUnlockLevel"),
+                "general", lb["prizes"]["general"], "state", lb["prizes"]["state"], "league", lb["prizes"]["league"]), (Dictionary<string, object>)Plain(lb["titles"]));
+            var prizes = LastWeekPrizes(p);
+            string[] titles = { Str(lb["titles"], "generalTitle"), Str(lb["titles"], "stateTitle"), Str(lb["titles"], "leagueTitle") };
+            var tips = L(Tabs.Where(x => Int(lb, x + "UnlockLevel") > 1 && Unlocked(p, x) && !p.ToolTips.Contains(x + "Unlock"))
+                .Select(x => O("type", "unlock", "type2", x, "text", Str(t, x + "UnlockTip"))));
+            bool tierUp = p.SeenLeague > 0 && league > p.SeenLeague;
+            p.SeenLeague = league;
+            var r = O("switchLeaderBoard", Flag(lb, "switchLeaderBoard"), "unlockText", Str(lb, "unlockText"), "showOnboarding", Flag(lb, "showOnboarding"),
+                "states", lb["states"], "medalTitleText", Str(lb, "medalTitleText"), "remainedTime", (int)(WeekEnd() - Now()),
+                "board", O("board", O("general", Rows(Tab(p, "general", "weekly"), "weekly"), "league", Rows(Tab(p, "league", "weekly"), "weekly"), "state", Rows(Tab(p, "state", "weekly"), "weekly")),
+                    "allTime", Rows("allTime"), "boardDetails", details,
+                    "lastWeek", O("general", Rows(Tab(p, "general", "lastWeek"), "lastWeek"), "state", Rows(Tab(p, "state", "lastWeek"), "lastWeek"),
+                        "league", Rows(Tab(p, "league", "lastWeek"), "lastWeek"),
+                        "player", O("general", TabRank(p, "general", "lastWeek") ?? O("rank", "-", "xp", 0), "state", TabRank(p, "state", "lastWeek") ?? O("rank", "-", "xp", 0),
+                            "league", TabRank(p, "league", "lastWeek") ?? O("rank", "-", "xp", 0))),
+                    "player", O("name", p.Name, "avatar", p.Avatar)),
+                "leagues", L(lb["leagues"].Cast<JsonData>().Select((x, i) => O("name", Str(x, "name"), "current", i + 1 == league ? "true" : "false",
+                    "levelText", Str(x, "levelText"), "prizeText", Str(x, "prizeText")))),
+                "lastWeekPopup", O("enable", "true", "title", Str(t, "lastWeekTitle")),
+                "leaguePopup", O("enable", tierUp ? "true" : "false", "text", Str(t, "tierUpText").Replace("{league}", LeagueName(p))),
+                "prizePopup", O("enable", prizes.Sum() > 0 && p.LeagueClaimWeek != Week() ? "true" : "false",
+                    "prize1", L(new object[] { titles[0], prizes[0], 0 }), "prize2", L(new object[] { titles[1], prizes[1], 1 }), "prize3", L(new object[] { titles[2], prizes[2], 2 }),
+                    "total", L(new object[] { Str(t, "totalText"), prizes.Sum() }), "text", Str(t, "prizeText")),
+                "tooltips", tips,
+                "player", O("name", p.Name, "avatar", p.Avatar, "levelNumber", p.Level, "general", TabRank(p, "general", "weekly"),
+                    "state", TabRank(p, "state", "weekly"), "league", TabRank(p, "league", "weekly")));
+            return Merge(r, (Dictionary<string, object>)Plain(t));
         }
 
         // ---- profile ----
@@ -582,11 +634,11 @@ namespace GameServer
             var invitation = O("result", true, "invitePrizes", inv["invitePrizes"], "inviteFriendTitle", Str(inv, "inviteFriendTitle"), "inviteBottomText", Str(inv, "inviteBottomText"),
                 "inviteCode", code, "maxInviteCount", maxInvite, "unit", Str(inv, "unit"), "shareText", Str(inv, "shareText").Replace("{code}", code),
                 "enableInviteFriendButton", "true", "invited", p.Invited ? "true" : "false", "currentInviteCount", p.InviteCount,
-                "enterInviteCodePopupTitle", Str(inv, "enterInviteCodePopupTitle"), "showNotif", "false", "popupText1", Str(inv, "popupText1"),
+                "enterInviteCodePopupTitle", Str(inv, "enterInviteCodePopupTitle"), "showNotif", p.InviteCount > p.InviteSeen ? "true" : "false", "popupText1", Str(inv, "popupText1"),
                 "popupText2", Str(inv, "popupText2"), "inviteReward", (p.InviteCount * Int(r, "inviterReward")).ToString(), "tooltip", "false");
             var aw = Data["adWatch"];
             var adWatch = O("result", true, "dailyTitle", Str(aw, "dailyTitle"), "dailyText", Str(aw, "dailyText"), "dailyReward", Int(r, "dailyCoin").ToString(),
-                "dailyVideoReward", (2 * Int(r, "dailyCoin")).ToString(), "rewards", aw["rewards"], "getRewardText1", Str(aw, "getRewardText1"),
+                "dailyVideoReward", (2 * Int(r, "dailyCoin")).ToString(), "rewards", AdSteps(p), "getRewardText1", Str(aw, "getRewardText1"),
                 "getRewardText2", Str(aw, "getRewardText2"), "getRewardText3", Str(aw, "getRewardText3"), "waitRewardText1", Str(aw, "waitRewardText1"),
                 "waitRewardText2", Str(aw, "waitRewardText2"), "watchTimer", Int(aw, "watchTimer"), "resetTimer", Int(aw, "resetTimer"));
             bool spinAvailable = !spinToday && Flag(Data, "enableSpinner");
@@ -599,7 +651,7 @@ namespace GameServer
                 "showComment", !p.CommentDone && p.MatchCount >= Int(Data, "commentAfterMatches", 5) ? 1 : 0,
                 "showRegister", p.Email == null && !p.RegisterDismissed && p.MatchCount >= Int(Data, "registerReminderAfterMatches", 3) ? 1 : 0,
                 "levelUp", p.LevelUp, "xp", p.Xp, "winCount", p.WinCount, "winPercent", WinPercent(p), "bestStreak", p.BestStreak,
-                "leagueChampion", 0, "marchCount", p.MarchCount, "installTime", Days(p), "league", "none",
+                "leagueChampion", 0, "marchCount", p.MarchCount, "installTime", Days(p), "league", League(p).ToString(),
                 "weekly", RankOf(p, "weekly"), "monthly", RankOf(p, "monthly"), "allTime", RankOf(p, "allTime")));
 
             var shop = O("result", true, "packages", Data["packages"], "brandNewPackages", Data["brandNewPackages"], "tipText", Str(Data, "tipText"),
@@ -620,6 +672,13 @@ namespace GameServer
                 "state", O("registerText", Str(lb, "registerText"), "state", p.State, "canChange", "true", "changeText", Str(lb, "changeText")),
                 "adWatch", adWatch, "dailyType", Str(Data, "dailyType", "oldDaily"), "getSpinner", spinner,
                 "board", ((Dictionary<string, object>)Leaderboard(p, "")["board"]));
+        }
+
+        // The step-by-step video ads: [coins, "1" once watched today] per step.
+        static List<object> AdSteps(Player p)
+        {
+            int done = p.AdWatchDay == Today() ? p.AdWatchStep : 0, i = 0;
+            return L(Data["adWatch"]["rewards"].Cast<JsonData>().Select(c => L(new[] { c.ToString(), i++ < done ? "1" : "0" })));
         }
 
         // data.json's special offer: offered in full until the client starts its timer, then counting down.

@@ -42,6 +42,7 @@ namespace GameServer
             string dataPath = Setting("data", Path.Combine(AppContext.BaseDirectory, "data.json"));
             Data = JsonMapper.ToObject(File.ReadAllText(dataPath));
             Players.Init();
+            WatchData(dataPath, File.GetLastWriteTimeUtc(dataPath));
 
             var wss = new WebSocketServer(IPAddress.Parse(Setting("listen", "127.0.0.1")), port, false);
             wss.KeepClean = false;
@@ -74,6 +75,32 @@ namespace GameServer
                 {
                     try { a(); } catch (Exception e) { Log("!! timed action failed: " + e); }
                 }
+            });
+        }
+
+        // An edited data file takes effect at once; maintenance switched on is pushed to every online player.
+        static void WatchData(string path, DateTime seen)
+        {
+            After(300, () =>
+            {
+                var t = File.GetLastWriteTimeUtc(path);
+                if (t != seen)
+                {
+                    try
+                    {
+                        bool was = Flag(Data["maintenance"], "on");
+                        Data = JsonMapper.ToObject(File.ReadAllText(path));
+                        seen = t;
+                        Log("   data file reloaded");
+                        var mt = Data["maintenance"];
+                        long end = (long)Dbl(mt, "endUnixTime");
+                        if (!was && Flag(mt, "on"))
+                            foreach (var p in Players.ById.Values)
+                                if (p.Session != null) p.Send(O("comm", "eventMaintenance", "title", Str(mt, "title"), "description", Str(mt, "description"), "end", end > 0 ? (int)(end - Now()) : 0));
+                    }
+                    catch (Exception e) { Log("!! data file not reloaded: " + e.Message); }
+                }
+                WatchData(path, seen);
             });
         }
 

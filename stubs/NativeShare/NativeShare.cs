@@ -1,5 +1,5 @@
 // Stand-in for yasirkula's NativeShare (global; no share sheet here): Share() appends the share to
-// NativeShare.Shares. TargetExists is true only for packages a test or host puts in InstalledTargets.
+// NativeShare.Shares and prints the sheet on the console. TargetExists is true only for packages a test or host puts in InstalledTargets.
 using System.Collections.Generic;
 
 public class NativeShare
@@ -21,5 +21,5 @@ public class NativeShare
     public NativeShare SetTarget(string androidPackageName) { Target = androidPackageName; return this; }
     public NativeShare AddFile(string filePath) { Files.Add(filePath); return this; }
 
-    public void Share() { Shares.Add(this); }
+    public void Share() { Shares.Add(this); System.Console.WriteLine("[share sheet] " + Title + ": " + Text); }
 }

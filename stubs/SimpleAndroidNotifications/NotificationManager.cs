@@ -1,6 +1,6 @@
 // Stand-in for the device's notification service behind the Simple Android Notifications asset
 // (Assets.SimpleAndroidNotifications.NotificationManager); there is no device here, so it keeps
-// the scheduled notifications in a list that a test or the host can read.
+// the scheduled notifications in a list and logs each one scheduled or cancelled.
 using System;
 using System.Collections.Generic;
 
@@ -28,13 +28,14 @@ namespace Assets.SimpleAndroidNotifications
                 Scheduled.RemoveAll(n => n.Id == id);
                 Scheduled.Add(new ScheduledNotification { Id = id, FireTime = DateTime.Now + delay, Title = title, Message = message, RepeatInterval = repeatInterval });
             }
+            UnityEngine.Debug.Log("notification " + id + " scheduled in " + delay + (repeatInterval > TimeSpan.Zero ? ", every " + repeatInterval : "") + ": " + title + " | " + message);
         }
 
         public static void Cancel(int id)
         {
             lock (Scheduled)
             {
-                Scheduled.RemoveAll(n => n.Id == id);
+                if (Scheduled.RemoveAll(n => n.Id == id) > 0) UnityEngine.Debug.Log("notification " + id + " cancelled");
             }
         }
 
@@ -42,6 +43,7 @@ namespace Assets.SimpleAndroidNotifications
         {
             lock (Scheduled)
             {
+                if (Scheduled.Count > 0) UnityEngine.Debug.Log("notifications " + string.Join(",", Scheduled.ConvertAll(n => n.Id)) + " cancelled");
                 Scheduled.Clear();
             }
         }

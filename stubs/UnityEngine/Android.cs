@@ -1,4 +1,4 @@
-// Stand-in for Unity's JNI bridge AndroidJavaObject/AndroidJavaClass (no Android here): a device with no other apps; calls are logged.
+// Stand-in for Unity's JNI bridge AndroidJavaObject/AndroidJavaClass (no Android here): a device with only the apps EngineHost.InstalledApps names; calls are logged.
 using System;
 using System.Collections.Generic;
 
@@ -26,12 +26,12 @@ namespace UnityEngine
                 Debug.Log("Android startActivity: " + args[0]);
             }
         }
-        // Intent setters return the intent; a launch intent for another app does not exist here; other calls give an object of that name.
+        // Intent setters return the intent; a launch intent exists only for an installed app; other calls give an object of that name.
         public T Call<T>(string methodName, params object[] args)
         {
             if (methodName.StartsWith("set") && args.Length > 0) data[methodName.Substring(3)] = args[0];
             if (typeof(T) != typeof(AndroidJavaObject)) return default(T);
-            if (methodName == "getLaunchIntentForPackage") return default(T);
+            if (methodName == "getLaunchIntentForPackage") return EngineHost.InstalledApps.Contains(args[0] as string) ? (T)(object)new AndroidJavaObject("android.content.Intent") : default(T);
             if (methodName.StartsWith("set")) return (T)(object)this;
             return (T)(object)new AndroidJavaObject(methodName, args);
         }

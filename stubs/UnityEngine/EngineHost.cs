@@ -10,6 +10,8 @@ namespace UnityEngine
     {
         // Console output of Debug.Log & co. (logMessageReceived is raised either way).
         public static bool LogToConsole = true;
+        // Package names of the apps installed on the stand-in phone (only they have a launch intent).
+        public static readonly System.Collections.Generic.HashSet<string> InstalledApps = new System.Collections.Generic.HashSet<string>();
 
         public static string DataPath { get { return Application.persistentDataPath; } set { Application.dataFolder = value; SystemInfo.Reset(); PlayerPrefs.Forget(); } }
         // Folder that stands for the game's Resources folders (default: "Resources" beside the program).
