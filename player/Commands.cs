@@ -28,6 +28,7 @@ public static class Commands
         "call <object> <Component> <Method> [args]   call a public method of a live component (an object argument by its name)\n" +
         "type <object> <text>      type text into an input field\n" +
         "push <key=value; ...>     a push message (Firebase data) reaches the device\n" +
+        "config <key=value; ...>   the remote config's values on the Firebase side (the game fetches them)\n" +
         "drag <pieceId 1-30> <point 0-23|off>        drag a piece onto a board point (client's numbering)\n" +
         "moves | board | texts | scene               legal drags now / the board / visible texts / active scene\n" +
         "auto                      one step of the local turn: roll, the first legal move (drag, or tap in the tutorial), or done\n" +
@@ -81,6 +82,7 @@ public static class Commands
             case "texts": foreach (var t in Texts()) Say(t); break;
             case "scene": Say(SceneManager.GetActiveScene().name); break;
             case "push": Push(string.Join(" ", w.Skip(1))); break;
+            case "config": foreach (var kv in Pairs(string.Join(" ", w.Skip(1)))) lock (Firebase.RemoteConfig.FirebaseRemoteConfig.ServerValues) Firebase.RemoteConfig.FirebaseRemoteConfig.ServerValues[kv[0]] = kv[1]; break;
             case "type": TypeText(w[1], string.Join(" ", w.Skip(2))); break;
             case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Step(); break;
             case "wait": Wait(Num(w[1]), null); break;
@@ -150,11 +152,13 @@ public static class Commands
         Step();
     }
 
+    static IEnumerable<string[]> Pairs(string data) { return data.Split(';').Select(x => x.Split(new[] { '=' }, 2)).Where(x => x.Length == 2).Select(x => new[] { x[0].Trim(), x[1].Trim() }); }
+
     // A push message reaching the device: its data pairs "key=value; key=value ...".
     static void Push(string data)
     {
         var m = new Firebase.Messaging.FirebaseMessage { From = "host", MessageType = "data" };
-        foreach (var kv in data.Split(';').Select(x => x.Split(new[] { '=' }, 2)).Where(x => x.Length == 2)) m.Data[kv[0].Trim()] = kv[1].Trim();
+        foreach (var kv in Pairs(data)) m.Data[kv[0]] = kv[1];
         Guard(() => Firebase.Messaging.FirebaseMessaging.Deliver(m));
         Step();
     }

@@ -664,7 +664,7 @@ namespace GameServer
                     "link", Str(up, "link"), "updateTextInSetting", Str(up, "updateTextInSetting"), "coinValue", Int(up, "coinValue")),
                 "newAssets", O("assets", new List<object>(), "vitrin", new List<object>()), "baseUrl", Str(Data, "assetBaseUrl", ""),
                 "emailCoins", Int(r, "emailCoins"), "cdn", Data["cdn"], "getAssets", null,
-                "getRooms", O("result", true, "coin", p.Coin, "rooms", rooms), "getCustomDimensions", Data["customDimensions"],
+                "getRooms", O("result", true, "coin", p.Coin, "rooms", rooms), "getCustomDimensions", AbTests(p),
                 "getFreeOffers", O("result", true, "offers", offers), "getInvitation", invitation, "support", Data["support"],
                 "adService", adService, "specialOffer", SpecialOffer(p), "enableSpinner", Flag(Data, "enableSpinner") ? "true" : "false",
                 "gprating", Str(Data, "gprating", "null"), "leaderBoardLevel", Int(Data, "leaderBoardLevel"), "leaderboard", NewLeaderboard(p),
@@ -679,6 +679,13 @@ namespace GameServer
         {
             int done = p.AdWatchDay == Today() ? p.AdWatchStep : 0, i = 0;
             return L(Data["adWatch"]["rewards"].Cast<JsonData>().Select(c => L(new[] { c.ToString(), i++ < done ? "1" : "0" })));
+        }
+
+        // The A/B tests (data.json abTests): a player's group follows their id.
+        static object AbTests(Player p)
+        {
+            return O("result", true, "tests", L(Data["abTests"].Cast<JsonData>().Select(t => O("type", Str(t, "type"), "name", Str(t, "name"),
+                "value", t["groups"][p.Id % t["groups"].Count].ToString()))));
         }
 
         // data.json's special offer: offered in full until the client starts its timer, then counting down.

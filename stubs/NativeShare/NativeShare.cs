@@ -1,5 +1,5 @@
-// Stand-in for yasirkula's NativeShare (global; no share sheet here): Share() appends the share to
-// NativeShare.Shares and prints the sheet on the console. TargetExists is true only for packages a test or host puts in InstalledTargets.
+// Stand-in for yasirkula's NativeShare (global; no share sheet here, so Share() prints it on the console): Share() appends the share to
+// NativeShare.Shares. TargetExists is true only for packages a test or host puts in InstalledTargets.
 using System.Collections.Generic;
 
 public class NativeShare
