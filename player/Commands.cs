@@ -32,8 +32,7 @@ public static class Commands
         "drag <pieceId 1-30> <point 0-23|off>        drag a piece onto a board point (client's numbering)\n" +
         "moves | board | texts | scene               legal drags now / the board / visible texts / active scene\n" +
         "auto                      one step of the local turn: roll, the first legal move (drag, or tap in the tutorial), or done\n" +
-        "key <KeyCode> | wait <s> | until <s> <text> | pause | resume | quit\n" +
-        "pay <bazaar|myket|subs|google>   tests only: that store stand-in takes the next purchase as paid";
+        "key <KeyCode> | wait <s> | until <s> <text> | pause | resume | quit";
 
     public static void Init()
     {
@@ -90,25 +89,10 @@ public static class Commands
             case "pause": EngineHost.Pause(true); break;
             case "resume": EngineHost.Pause(false); break;
             case "quit": EngineHost.Quit(); return false;
-            case "pay": Pay(w[1]); break;
             case "help": Say(Help); break;
             default: Say("unknown command; " + Help); break;
         }
         return !EngineHost.HasQuit;
-    }
-
-    // The tests' switch: the store stand-ins answer unpaid unless a test pays for the next purchase.
-    static void Pay(string store)
-    {
-        switch (store.ToLowerInvariant())
-        {
-            case "bazaar": BazaarPlugin.BazaarIAB.TestPaysNextPurchase = true; break;
-            case "myket": MyketPlugin.MyketIAB.TestPaysNextPurchase = true; break;
-            case "subs": StoreHandler.TestPaysNextPurchase = true; break;
-            case "google": UnityEngine.Purchasing.UnityPurchasing.TestPaysNextPurchase = true; break;
-            default: Say("usage: pay <bazaar|myket|subs|google>"); return;
-        }
-        Say("the next " + store + " purchase is paid");
     }
 
     static void Say(string s) { Out.WriteLine(s); Out.Flush(); }
