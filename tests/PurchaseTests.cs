@@ -54,7 +54,7 @@ public class PurchaseTests
                 string store = c.Substring(4);
                 Type t = store == "bazaar" ? stubs.GetType("BazaarPlugin.BazaarIAB") : store == "myket" ? stubs.GetType("MyketPlugin.MyketIAB")
                     : store == "google" ? stubs.GetType("UnityEngine.Purchasing.UnityPurchasing") : game.GetType("StoreHandler");
-                t.GetField("TestPaysNextPurchase").SetValue(null, true);
+                t.GetField("TestPaysNextPurchase", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).SetValue(null, true);
                 output.WriteLine("the next " + store + " purchase is paid");
             }
             call(cmds, "Run", new object[] { "quit" });
@@ -103,7 +103,7 @@ public class PurchaseTests
         Game.AssertReached(output);
         Before(output, "purchaseFailedEvent: User canceled.", "the next bazaar purchase is paid");
         Before(output, "OnError 1", "the next bazaar purchase is paid");
-        Assert.Contains("productId ShopCoinPack1 orderId BZ.TEST.1", output);   // CheckIABValidate sends it to the server
+        Assert.Contains("productId ShopCoinPack1 orderId BAZAAR.TEST.1", output);   // CheckIABValidate sends it to the server
         Assert.Contains("consumePurchaseSucceededEvent: <BazaarPurchase> productId: ShopCoinPack1", output);
         // The paid subscription goes through StoreHandler to the server, whose check knows no such package.
         Before(output, "productId pack1 orderId SH.TEST.1", "purchase is not valid");
@@ -162,6 +162,6 @@ public class PurchaseTests
             "pay bazaar", "press CoinPackPopupPurchaseButton", "until 5 UpdateUserCoinAfterInGamePurchase 2000");
         Game.AssertReached(output);
         Before(output, "purchaseFailedEvent: User canceled.", "the next bazaar purchase is paid");
-        Before(output, "the next bazaar purchase is paid", "productId ShopCoinPack1 orderId BZ.TEST.1");
+        Before(output, "the next bazaar purchase is paid", "productId ShopCoinPack1 orderId BAZAAR.TEST.1");
     }
 }
