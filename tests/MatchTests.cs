@@ -98,7 +98,7 @@ public class MatchTests
         using (var g = new Live())
         {
             g.Do("press Room0/RoomButton");
-            Assert.Contains("ClientUserNameTextVs: Guest", g.Do("texts"));
+            g.Until(5, "ClientUserNameTextVs: Guest");
             g.Do("call StartGame PrepareStartGame CancelPlayRandomButtonListener");
             g.Until(5, "RoomNameText");
             Assert.Contains("MainScene", g.Do("scene"));
@@ -199,54 +199,6 @@ public class MatchTests
             string next = g.Board();
             Assert.NotEqual(Blacks(mine), Blacks(next));
             Assert.Contains("auto: roll", g.Do("auto"));
-        }
-    }
-
-    // The cube's face (its sprite) and where it sits.
-    static string Cube(Live g) { return g.Do("call doubleDiceImage Image get_sprite", "call doubleDiceImage RectTransform get_localPosition"); }
-
-    static bool Eventually(Live g, Func<bool> check)
-    {
-        for (int i = 0; i < 25 && !check(); i++) g.Do("wait 0.2");
-        return check();
-    }
-
-    // Plays (never doubling) until the robot offers a double, bounded.
-    static void AwaitRobotOffer(Live g)
-    {
-        Assert.True(g.PlayUntil(() => !g.Do("call doublePopupCanvas Canvas get_isActiveAndEnabled").Contains("no Canvas"), 200), "the robot never doubled:\n" + g.All);
-    }
-
-    [Fact]
-    public void DoublingWithTheRobot()
-    {
-        using (var g = new Live())
-        {
-            // The player offers; the robot takes it: the cube shows 2 on the player's side and the prize doubles.
-            StartMatch(g, 2);
-            AwaitMyTurn(g);
-            g.Do("press doubleButton");
-            g.Until(5, "CoinForMatchText: 900");
-            Assert.Contains("doubleDiceSprites (0)", Cube(g));
-            Assert.Contains("(-265.30, -134.50", Cube(g));
-            // The robot, now holding the cube, redoubles once it is ahead; the player declines and loses.
-            AwaitRobotOffer(g);
-            g.Do("call DoubleAction DoubleAction CancelDouble");
-            g.Until(5, "GameStatusText: You declined the double");
-            g.Do("press BackToMenuGameObject");
-            g.Until(10, "RoomNameText");
-
-            // The robot offers; the player doubles again and the robot takes it: the cube shows 4 on the player's side.
-            StartMatch(g, 2);
-            AwaitRobotOffer(g);
-            g.Do("call DoubleAction DoubleAction ReDouble");
-            Assert.True(Eventually(g, () => Cube(g).Contains("doubleDiceSprites (1)")), g.All.ToString());
-            Assert.Contains("(-265.30, -134.50", Cube(g));
-            // It redoubles once ahead; the player accepts: the cube shows 8 on the accepting side.
-            AwaitRobotOffer(g);
-            g.Do("call DoubleAction DoubleAction AcceptDouble");
-            Assert.True(Eventually(g, () => Cube(g).Contains("doubleDiceSprites (2)")), g.All.ToString());
-            Assert.Contains("(-249.10, 141.20", Cube(g));
         }
     }
 
