@@ -23,15 +23,16 @@ public static class Game
         return d.FullName;
     }
 
-    static string Dll(string project, string name)
+    // A file built for a project of the solution, e.g. Built("player", "Player.dll").
+    public static string Built(string project, string file)
     {
-        return Path.Combine(Root, project, "bin", Config, "net10.0", name + ".dll");
+        return Path.Combine(Root, project, "bin", Config, "net10.0", file);
     }
 
     public static void StartServer()
     {
         if (server != null) return;
-        server = Start(Dll("stubs/GameServer", "GameServer"), "--robot-delay-ms", "150", "--match-wait-ms", "300", "--vs-delay-ms", "500");
+        server = Start(Built("stubs/GameServer", "GameServer.dll"), "--robot-delay-ms", "150", "--match-wait-ms", "300", "--vs-delay-ms", "500");
         server.OutputDataReceived += (s, e) => { };
         server.BeginOutputReadLine();
         AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(); } catch (InvalidOperationException) { } };
@@ -61,14 +62,33 @@ public static class Game
     // Plays one start of the program with these commands and returns what it printed.
     public static string PlayIn(string market, string data, params string[] commands)
     {
+        return Run(new[] { "--quiet", "--market", market, "--data", data }, null, null, commands);
+    }
+
+    // The player with these arguments (without --quiet its log is kept in the output) and time zone;
+    // `at` runs when the player echoes that command.
+    public static string Run(string[] args, string timeZone, Tuple<string, Action> at, params string[] commands)
+    {
         StartServer();
-        var p = Start(Dll("player", "Player"), "--quiet", "--market", market, "--data", data);
-        var output = p.StandardOutput.ReadToEndAsync();
+        var p = new Process { StartInfo = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false } };
+        p.StartInfo.ArgumentList.Add(Built("player", "Player.dll"));
+        foreach (var a in args) p.StartInfo.ArgumentList.Add(a);
+        if (timeZone != null) p.StartInfo.Environment["TZ"] = timeZone;
+        var output = new System.Text.StringBuilder();
+        p.OutputDataReceived += (s, e) =>
+        {
+            if (e.Data == null) return;
+            lock (output) output.AppendLine(e.Data);
+            if (at != null && e.Data == "> " + at.Item1) try { at.Item2(); } catch (Exception) { }   // a failed edit shows as a timeout
+        };
+        p.Start();
+        p.BeginOutputReadLine();
         foreach (var c in commands) p.StandardInput.WriteLine(c);
         p.StandardInput.WriteLine("quit");
         p.StandardInput.Close();
-        if (!p.WaitForExit(300000)) { p.Kill(); throw new TimeoutException("the player did not quit:\n" + output.Result); }
-        return output.Result;
+        if (!p.WaitForExit(300000)) { p.Kill(); lock (output) throw new TimeoutException("the player did not quit:\n" + output); }
+        p.WaitForExit();
+        lock (output) return output.ToString();
     }
 
     public static string Play(string data, params string[] commands) { return PlayIn("CafeBazaar", data, commands); }

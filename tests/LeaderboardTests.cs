@@ -9,27 +9,10 @@ public class LeaderboardTests
 {
     const string MainMenu = "until 20 coinNumberText: 1000";
 
-    // A file built beside another project of the solution, e.g. Built("player", "Player.dll").
-    static string Built(string project, string file)
-    {
-        var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-        return Path.Combine(bin.Parent.Parent.Parent.Parent.FullName, project, "bin", bin.Parent.Name, bin.Name, file);
-    }
-
     // Game.Play with the game's log kept in the output (what a command logs itself is printed only so).
     static string PlayLogged(string market, params string[] commands)
     {
-        Game.StartServer();
-        string dll = Built("player", "Player.dll");
-        var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-        foreach (var a in new[] { dll, "--market", market, "--data", Game.NewData() }) info.ArgumentList.Add(a);
-        var p = Process.Start(info);
-        var output = p.StandardOutput.ReadToEndAsync();
-        foreach (var c in commands) p.StandardInput.WriteLine(c);
-        p.StandardInput.WriteLine("quit");
-        p.StandardInput.Close();
-        if (!p.WaitForExit(120000)) { p.Kill(); throw new TimeoutException(output.Result); }
-        return output.Result;
+        return Game.Run(new[] { "--market", market, "--data", Game.NewData() }, null, null, commands);
     }
 
     // A new player earns the match's XP by leaving their first match, then takes a name (the
@@ -59,7 +42,7 @@ public class LeaderboardTests
 
         // The same below the unlock level (the running server rereads its data file).
         Game.StartServer();
-        string path = Built("stubs/GameServer", "data.json"), data = File.ReadAllText(path);
+        string path = Game.Built("stubs/GameServer", "data.json"), data = File.ReadAllText(path);
         try
         {
             File.WriteAllText(path, data.Replace("\"leaderBoardLevel\": 1,", "\"leaderBoardLevel\": 3,"));

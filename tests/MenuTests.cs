@@ -22,14 +22,7 @@ public class MenuTests
 
     static string[] Then(string[] first, params string[] more) { return first.Concat(more).ToArray(); }
 
-    static readonly string Config = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
-    static string Built(string project, string file)
-    {
-        var d = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(d.FullName, "Backgammon.sln"))) d = d.Parent;
-        return Path.Combine(d.FullName, project, "bin", Config, "net10.0", file);
-    }
-    static string DataFile() { return Built("stubs/GameServer", "data.json"); }
+    static string DataFile() { return Game.Built("stubs/GameServer", "data.json"); }
 
     // Edits the running server's data file (pairs of old and new text) for the body, then restores it.
     static void WithData(Action<Action<string, string>> body, params string[] edits)
@@ -57,24 +50,7 @@ public class MenuTests
     // Game.PlayIn without --quiet, for what the game only logs (the links it opens); `at` runs when the player echoes that command.
     static string PlayLoud(string market, string data, Tuple<string, Action> at, params string[] commands)
     {
-        Game.StartServer();
-        var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-        foreach (var a in new[] { Built("player", "Player.dll"), "--market", market, "--data", data }) info.ArgumentList.Add(a);
-        var p = Process.Start(info);
-        var output = new System.Text.StringBuilder();
-        p.OutputDataReceived += (s, e) =>
-        {
-            if (e.Data == null) return;
-            lock (output) output.AppendLine(e.Data);
-            if (at != null && e.Data == "> " + at.Item1) try { at.Item2(); } catch (Exception) { }   // a failed edit shows as a timeout
-        };
-        p.BeginOutputReadLine();
-        foreach (var c in commands) p.StandardInput.WriteLine(c);
-        p.StandardInput.WriteLine("quit");
-        p.StandardInput.Close();
-        if (!p.WaitForExit(120000)) { p.Kill(); throw new TimeoutException(output.ToString()); }
-        p.WaitForExit();
-        lock (output) return output.ToString();
+        return Game.Run(new[] { "--market", market, "--data", data }, null, at, commands);
     }
 
     [Fact]

@@ -26,10 +26,7 @@ public class PurchaseTests
     static string PlayHere(string market, string installed, params string[] commands)
     {
         Game.StartServer();
-        var dir = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-        string root = dir.FullName;
-        while (!File.Exists(Path.Combine(root, "Backgammon.sln"))) root = Path.GetDirectoryName(root);
-        var context = new PlayerContext(Path.Combine(root, "player", "bin", dir.Parent.Name, "net10.0"));
+        var context = new PlayerContext(Path.GetDirectoryName(Game.Built("player", "Player.dll")));
         Assembly stubs = context.LoadFromAssemblyName(new AssemblyName("Stubs")), player = context.LoadFromAssemblyName(new AssemblyName("Player")),
             game = context.LoadFromAssemblyName(new AssemblyName("Backgammon"));
         Type host = stubs.GetType("UnityEngine.EngineHost"), cmds = player.GetType("Commands");
@@ -69,21 +66,7 @@ public class PurchaseTests
     // the apps installed on the phone, and its time zone.
     static string PlayOn(string market, string installed, string timeZone, params string[] commands)
     {
-        Game.StartServer();
-        var dir = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-        var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-        string root = dir.FullName;
-        while (!File.Exists(Path.Combine(root, "Backgammon.sln"))) root = Path.GetDirectoryName(root);
-        foreach (var a in new[] { Path.Combine(root, "player", "bin", dir.Parent.Name, "net10.0", "Player.dll"), "--market", market, "--data", Game.NewData(), "--installed", installed ?? "" })
-            info.ArgumentList.Add(a);
-        if (timeZone != null) info.Environment["TZ"] = timeZone;
-        var p = Process.Start(info);
-        var output = p.StandardOutput.ReadToEndAsync();
-        foreach (var c in commands) p.StandardInput.WriteLine(c);
-        p.StandardInput.WriteLine("quit");
-        p.StandardInput.Close();
-        if (!p.WaitForExit(120000)) p.Kill();
-        return output.Result;
+        return Game.Run(new[] { "--market", market, "--data", Game.NewData(), "--installed", installed ?? "" }, timeZone, null, commands);
     }
 
     static void Before(string output, string first, string then)
