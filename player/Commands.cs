@@ -31,7 +31,7 @@ public static class Commands
         "config <key=value; ...>   the remote config's values on the Firebase side (the game fetches them)\n" +
         "drag <pieceId 1-30> <point 0-23|off>        drag a piece onto a board point (client's numbering)\n" +
         "moves | board | texts | scene               legal drags now / the board / visible texts / active scene\n" +
-        "auto                      one step of the local turn: roll, the first legal move (drag, or tap in the tutorial), or done\n" +
+        "auto                      one step of the local turn: roll, the first legal move the game takes (drag, or tap in the tutorial), or done\n" +
         "key <KeyCode> | wait <s> | until <s> <text> | pause | resume | quit";
 
     public static void Init()
@@ -68,9 +68,15 @@ public static class Commands
         catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is OverflowException) { Say("bad command: " + e.Message); return true; }
     }
 
+    // Where the log stood when the last command other than wait and until began: until looks at what
+    // was logged since, so a line the game logs while that command runs is not missed.
+    static int since;
+
     static bool Do(string[] w)
     {
-        switch (w[0].ToLowerInvariant())
+        string c = w[0].ToLowerInvariant();
+        if (c != "wait" && c != "until") lock (logs) since = logs.Count;
+        switch (c)
         {
             case "press": Press(string.Join(" ", w.Skip(1))); break;
             case "call": if (w.Length < 4) Say("usage: call <object> <Component> <Method> [args]"); else Call(w[1], w[2], w[3], w.Skip(4).ToArray()); break;
@@ -101,14 +107,12 @@ public static class Commands
     // Runs frames for up to `seconds`; with a text, stops as soon as a log line or a visible text contains it.
     static bool Wait(double seconds, string text)
     {
-        int seen;
-        lock (logs) seen = logs.Count;
         double end = clock.Elapsed.TotalSeconds + seconds;
         while (clock.Elapsed.TotalSeconds < end && !EngineHost.HasQuit)
         {
             Step();
             if (text == null) continue;
-            lock (logs) if (logs.Skip(seen).Any(l => l.Contains(text))) return true;
+            lock (logs) if (logs.Skip(since).Any(l => l.Contains(text))) return true;
             if (Texts().Any(t => t.Contains(text))) return true;
         }
         return false;
@@ -218,8 +222,18 @@ public static class Commands
         if (roll.isActiveAndEnabled && roll.interactable) { Say("auto: roll"); Press(roll.name); }
         else if (moves.Count > 0 && data.FinishedTutorial && !PrepareMainMenu.AreWeInTutorialInSetting)
         {
-            Say("auto: drag " + moves[0].Key + " " + (moves[0].Value == 25 ? "off" : moves[0].Value.ToString()));
-            Drag(moves[0].Key, moves[0].Value);
+            // A drag the game refuses (the first match's drag lesson takes only its own) or takes back (its special
+            // case: the move leaves a die it must play unplayable) is remembered for this board and dice; the next is tried.
+            foreach (var m in moves)
+            {
+                Say("auto: drag " + m.Key + " " + (m.Value == 25 ? "off" : m.Value.ToString()));
+                string before = BoardText();
+                int left = rules.remainedMoves;
+                Drag(m.Key, m.Value);
+                if (rules.remainedMoves != left) return;
+                refused.Add(before + " " + m.Key + ">" + m.Value);
+                Say("auto: the game refused it");
+            }
         }
         else if (moves.Count > 0)
         {
@@ -233,7 +247,10 @@ public static class Commands
         else Say("auto: nothing to do");
     }
 
-    // Legal drags for the local player now: piece id -> client point (25 = off).
+    // Drags the game refused, by the board and dice they were tried on.
+    static readonly HashSet<string> refused = new HashSet<string>();
+
+    // Legal drags for the local player now (less those the game refused on this board): piece id -> client point (25 = off).
     public static List<KeyValuePair<int, int>> Moves()
     {
         var r = new List<KeyValuePair<int, int>>();
@@ -242,6 +259,7 @@ public static class Commands
         var rules = GameObject.FindGameObjectWithTag("InGameRules").GetComponent<InGameRules>();
         if (!rules.HasRemainingMoves()) return r;
         bool host = RecieveWsCommand.isClientHost(), log = EngineHost.LogToConsole;
+        string board = BoardText();
         EngineHost.LogToConsole = false;
         for (int i = host ? 0 : 15; i < (host ? 15 : 30); i++)
         {
@@ -250,15 +268,16 @@ public static class Commands
             var stack = from == 24 ? PrepareStartGame.BarState[host ? 0 : 1] : from >= 0 && from < 24 ? PrepareStartGame.SegmentsState[from] : null;
             if (!mt.isActiveAndEnabled || stack == null || stack.Count == 0 || stack[stack.Count - 1].Id != i) continue;
             for (int to = from == 24 ? 0 : from + 1; to <= 25; to++)
-                if (to != 24 && (bool)(Guard(() => game.CanMohrehMove(from, to, true)) ?? false)) r.Add(new KeyValuePair<int, int>(i + 1, to));
+                if (to != 24 && (bool)(Guard(() => game.CanMohrehMove(from, to, true)) ?? false) && !refused.Contains(board + " " + (i + 1) + ">" + to)) r.Add(new KeyValuePair<int, int>(i + 1, to));
         }
         EngineHost.LogToConsole = log;
         return r;
     }
 
-    static void Board()
+    static void Board() { Say(Game() == null ? "no board in this scene" : BoardText()); }
+
+    static string BoardText()
     {
-        if (Game() == null) { Say("no board in this scene"); return; }
         var sb = new StringBuilder();
         Func<IEnumerable<Mohreh>, string> ids = l => string.Join(",", l.Select(m => (m.Id < 15 ? "w" : "b") + (m.Id + 1)));
         for (int i = 0; i < 24; i++) if (PrepareStartGame.SegmentsState[i].Count > 0) sb.Append(i + ":" + ids(PrepareStartGame.SegmentsState[i]) + " ");
@@ -266,7 +285,7 @@ public static class Commands
         sb.Append(" | off " + PrepareStartGame.OutsideState[0].Count + "/" + PrepareStartGame.OutsideState[1].Count);
         sb.Append(" | dice " + string.Join(",", InGameRules.DicesInfo.Select(d => d.DiceNumber + (d.DiceUsed ? "x" : ""))));
         sb.Append(" | you are " + (RecieveWsCommand.isClientHost() ? "white" : "black") + (PrepareStartGame.IsClientTurn ? ", your turn" : ""));
-        Say(sb.ToString());
+        return sb.ToString();
     }
 
     // "object: text" for every non-empty text on an active object.

@@ -68,7 +68,7 @@ public class AssetBundle : MonoBehaviour
         if (isForce)
         {
             loadingGameObject.SetActive(false);
-            RTLTextMeshPro loadingText = loadingGameObject.GetComponentInChildren<RTLTextMeshPro>();
+            RTLTextMeshPro loadingText = loadingGameObject.GetComponentInChildren<RTLTextMeshPro>(true);
             loadingText.text = LocalizationSystem.instance.GetLocalizedText("loading_text");
             LocalizationSystem.instance.SetLocalizedFont(loadingText);
         }
@@ -281,7 +281,7 @@ public class AssetBundle : MonoBehaviour
         // The loader is hidden whatever the download result, so a failed request never leaves it
         // on screen.
         loadingGameObject.SetActive(false);
-        RTLTextMeshPro loadingText = loadingGameObject.GetComponentInChildren<RTLTextMeshPro>();
+        RTLTextMeshPro loadingText = loadingGameObject.GetComponentInChildren<RTLTextMeshPro>(true);
         loadingText.text = LocalizationSystem.instance.GetLocalizedText("loading_text");
         LocalizationSystem.instance.SetLocalizedFont(loadingText);
         if (!networkError)
@@ -356,7 +356,7 @@ public class AssetBundle : MonoBehaviour
         if (!show)
         {
             loadingGameObject.SetActive(false);
-            RTLTextMeshPro loadingText = loadingGameObject.GetComponentInChildren<RTLTextMeshPro>();
+            RTLTextMeshPro loadingText = loadingGameObject.GetComponentInChildren<RTLTextMeshPro>(true);
             loadingText.text = LocalizationSystem.instance.GetLocalizedText("loading_text");
             LocalizationSystem.instance.SetLocalizedFont(loadingText);
         }
@@ -369,7 +369,7 @@ public class AssetBundle : MonoBehaviour
         if (show)
         {
             loadingGameObject.SetActive(false);
-            RTLTextMeshPro loadingText = loadingGameObject.GetComponentInChildren<RTLTextMeshPro>();
+            RTLTextMeshPro loadingText = loadingGameObject.GetComponentInChildren<RTLTextMeshPro>(true);
             loadingText.text = LocalizationSystem.instance.GetLocalizedText("loading_text");
             LocalizationSystem.instance.SetLocalizedFont(loadingText);
             if (!networkError)
@@ -565,7 +565,7 @@ public class AssetBundle : MonoBehaviour
         else
         {
             loadingGameObject.SetActive(false);
-            RTLTextMeshPro loadingText = loadingGameObject.GetComponentInChildren<RTLTextMeshPro>();
+            RTLTextMeshPro loadingText = loadingGameObject.GetComponentInChildren<RTLTextMeshPro>(true);
             loadingText.text = LocalizationSystem.instance.GetLocalizedText("loading_text");
             LocalizationSystem.instance.SetLocalizedFont(loadingText);
         }

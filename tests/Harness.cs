@@ -52,6 +52,28 @@ public static class Game
         return Process.Start(info);
     }
 
+    // Edits the running server's data file (pairs of old and new text) for the body, then restores it;
+    // the server reloads the file when it changes.
+    public static void WithData(Action<Action<string, string>> body, params string[] edits)
+    {
+        StartServer();
+        string path = Built("stubs/GameServer", "data.json"), original = File.ReadAllText(path);
+        DateTime written = File.GetLastWriteTimeUtc(path);   // kept, so that a later build still sees the source as newer
+        Action<string, string> edit = (from, to) =>
+        {
+            string s = File.ReadAllText(path);
+            Assert.Contains(from, s);
+            File.WriteAllText(path, s.Replace(from, to));
+            Thread.Sleep(700);   // the server looks at the file every 300 ms
+        };
+        try
+        {
+            for (int i = 0; i + 1 < edits.Length; i += 2) edit(edits[i], edits[i + 1]);
+            body(edit);
+        }
+        finally { File.WriteAllText(path, original); File.SetLastWriteTimeUtc(path, written); Thread.Sleep(700); }
+    }
+
     public static string NewData()
     {
         string dir = Path.Combine(Path.GetTempPath(), "backgammon-test-" + Guid.NewGuid().ToString("N"));

@@ -41,16 +41,9 @@ public class LeaderboardTests
         Assert.Contains("UsernameText: " + name, output);
 
         // The same below the unlock level (the running server rereads its data file).
-        Game.StartServer();
-        string path = Game.Built("stubs/GameServer", "data.json"), data = File.ReadAllText(path);
-        try
-        {
-            File.WriteAllText(path, data.Replace("\"leaderBoardLevel\": 1,", "\"leaderBoardLevel\": 3,"));
-            System.Threading.Thread.Sleep(700);
-            name = NewName();
-            output = Game.PlayIn("GooglePlay", Game.NewData(), With(Ranked(name), "call Leaderboard Leaderboard LeaderboardButtonAction", "wait 1", "texts"));
-        }
-        finally { File.WriteAllText(path, data); System.Threading.Thread.Sleep(700); }
+        name = NewName();
+        Game.WithData(edit => output = Game.PlayIn("GooglePlay", Game.NewData(), With(Ranked(name), "call Leaderboard Leaderboard LeaderboardButtonAction", "wait 1", "texts")),
+            "\"leaderBoardLevel\": 1,", "\"leaderBoardLevel\": 3,");
         Game.AssertReached(output);
         Assert.Contains("_leaderboardNotAvailablePopupGameObject/Text: The leaderboard opens at level 3.", output);
         Assert.DoesNotContain("ClientUsername: " + name, output);
@@ -109,5 +102,69 @@ public class LeaderboardTests
             "call MainMenuInfo PrepareMainMenu ClaimDailyCoin", "until 5 GetRemoteConfigs isEnabled false");
         Game.AssertReached(output);
         Assert.Contains("GetRemoteConfigs serverConfig_ serverConfig_turnSeconds 30", output);
+    }
+
+    // The server serves its asset files over HTTP on its own port: a new asset bundle is shown once
+    // (its prefab's BundleUtils claims coins and sends a raw command), a downloaded room loads before
+    // its match, and the splash image is cached until the server raises its version.
+    [Fact]
+    public void AssetBundlesRoomsAndImagesAreDownloadedFromTheServer()
+    {
+        const string Splash = "http://localhost:8085/assets/splash.png";
+        Game.WithData(edit =>
+        {
+            string data = Game.NewData();
+            Func<string[], string> play = cmds => Game.Run(new[] { "--market", "CafeBazaar", "--data", data }, null, null, cmds);
+            string output = play(new[] { MainMenu, "until 10 Davinci: downloaded " + Splash,
+                "call ChangeScene ChangeScene StartSceneLoading GameScene", "until 10 EnableRollDiceButton",
+                "call StartGame PrepareStartGame LeaveMatchButtonListener", "until 5 IncrementLevelAction",
+                "press BackToMenuGameObject", "until 15 bundle welcome",
+                "call WelcomeOffer(Clone) BundleUtils ClaimReward 150", "until 5 coinNumberText: 1150",
+                "call WelcomeOffer(Clone) BundleUtils SendCommand {\"comm\":\"claimFreeOffer\",\"offer\":\"telegram\"}", "until 5 coinNumberText: 1250",
+                "press RoomIconPrefabGameObject(Clone)/RoomButton", "until 10 EnableRollDiceButton" });
+            Game.AssertReached(output);
+            Assert.Contains("Davinci: from cache " + Splash, output);
+            int loaded = output.IndexOf("GetRoomData :: GameScene send play random for asset bundle room");
+            Assert.True(loaded > 0 && loaded < output.LastIndexOf("EnableRollDiceButton"), output);
+
+            // The next start: the viewed bundle is not offered again; a new splash version is fetched anew.
+            edit("\"version\": 1, \"url\": \"splash.png\"", "\"version\": 2, \"url\": \"splash.png\"");
+            output = play(new[] { "until 20 coinNumberText: 1200", "wait 1" });   // the room's fee was paid
+            Game.AssertReached(output);
+            int cleared = output.IndexOf("Davinci: ClearCache " + Splash);
+            Assert.True(cleared > 0 && output.IndexOf("Davinci: downloaded " + Splash, cleared) > 0, output);
+            Assert.DoesNotContain("bundle welcome", output);
+        }, "\"assets\": [],", "\"assets\": [{ \"id\": 1, \"file\": \"bundles/welcome\", \"objectName\": \"WelcomeOffer\", \"version\": 1, \"isForce\": \"false\" }],",
+            "\"agmCoinPack\": \"ShopCoinPack6\" }", "\"agmCoinPack\": \"ShopCoinPack6\" },\n    { \"id\": 7, \"name\": \"Lagoon\", \"nameEn\": \"Lagoon\", \"entryFee\": 50, \"prize\": 90, " +
+                "\"unlockLevel\": 1, \"turnTimeOut\": \"63\", \"double\": false, \"chat\": true, \"agmCoinPack\": \"ShopCoinPack1\", \"assetBundle\": { \"file\": \"rooms/7\", \"version\": 1 } }",
+            "\"cdn\": { \"splash\": { \"version\": 0, \"url\": \"\" } }", "\"cdn\": { \"splash\": { \"version\": 1, \"url\": \"splash.png\" } }",
+            "\"enableSpinner\": true,", "\"enableSpinner\": false,");
+    }
+
+    // A week after a player earned XP in a province of their own, the next start offers last week's
+    // prize (the server's clock is set a week ahead); the claim pays it and the offer ends.
+    [Fact]
+    public void LastWeeksProvincialPrizeIsClaimed()
+    {
+        Game.WithData(edit =>
+        {
+            string data = Game.NewData();
+            Game.AssertReached(Game.Play(data, MainMenu, "press Room0/RoomButton", "until 10 EnableRollDiceButton",
+                "call StartGame PrepareStartGame LeaveMatchButtonListener", "until 10 IncrementLevelAction",
+                "press BackToMenuGameObject", "until 10 userNameText: Guest",
+                "call NewLeaderboard NewLeaderboardController ChooseOstan 5",   // Gilan, a province no other test picks
+                "call NewLeaderboard NewLeaderboardController SendChoosedOstanAction", "until 5 OstanNameText: Gilan"));
+            edit("\"clockDays\": 0,", "\"clockDays\": 7,");
+            string output = Game.Run(new[] { "--market", "CafeBazaar", "--data", data }, null, null,
+                "until 20 popups.ContainsKey NewLeaderboardRewardPopop", "texts", "call Claim2RewardPopupGameObject RectTransform get_name",
+                "press Claim2RewardButton", "until 5 coinNumberText: 1500", "wait 4", "call Claim2RewardPopupGameObject RectTransform get_name");
+            Game.AssertReached(output);
+            Assert.Contains("Claim2Reward2DetailTexts (0): Provincial\nClaim2Reward2DetailTexts (1): 500", output.Replace("\r", ""));
+            int claimed = output.IndexOf("\"reward\":\"league\",\"rewardCoins\":500");
+            Assert.True(claimed > output.IndexOf("\nClaim2RewardPopupGameObject"), output);
+            Assert.True(output.IndexOf("\"prizePopup\":{\"enable\":\"false\"", claimed) > 0, output);
+            Assert.Contains("no RectTransform on an active Claim2RewardPopupGameObject", output);
+        }, "\"stateUnlockLevel\": 2,", "\"stateUnlockLevel\": 1,", "\"leagueUnlockLevel\": 1,", "\"leagueUnlockLevel\": 99,",
+            "\"enableSpinner\": true,", "\"enableSpinner\": false,");
     }
 }

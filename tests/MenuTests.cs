@@ -22,29 +22,6 @@ public class MenuTests
 
     static string[] Then(string[] first, params string[] more) { return first.Concat(more).ToArray(); }
 
-    static string DataFile() { return Game.Built("stubs/GameServer", "data.json"); }
-
-    // Edits the running server's data file (pairs of old and new text) for the body, then restores it.
-    static void WithData(Action<Action<string, string>> body, params string[] edits)
-    {
-        Game.StartServer();
-        string path = DataFile(), original = File.ReadAllText(path);
-        DateTime written = File.GetLastWriteTimeUtc(path);   // kept, so that a later build still sees the source as newer
-        Action<string, string> edit = (from, to) =>
-        {
-            string s = File.ReadAllText(path);
-            Assert.Contains(from, s);
-            File.WriteAllText(path, s.Replace(from, to));
-            Thread.Sleep(700);   // the server looks at the file every 300 ms
-        };
-        try
-        {
-            for (int i = 0; i + 1 < edits.Length; i += 2) edit(edits[i], edits[i + 1]);
-            body(edit);
-        }
-        finally { File.WriteAllText(path, original); File.SetLastWriteTimeUtc(path, written); Thread.Sleep(700); }
-    }
-
     static List<string> Lines(string output) { return output.Replace("\r", "").Split('\n').ToList(); }
 
     // Game.PlayIn without --quiet, for what the game only logs (the links it opens); `at` runs when the player echoes that command.
@@ -89,7 +66,7 @@ public class MenuTests
     public void LevelUpPopupShowsAfterAMatchAndTheVideoDoublesItsReward()
     {
         // Every level takes 1 XP: the match's 5 XP make a new player level 6 (prizes 150+200+250+300+350).
-        WithData(edit =>
+        Game.WithData(edit =>
         {
             string data = Game.NewData();
             string output = Game.Play(data, Then(PlayOnce, "until 10 newLevelNumberText: 6", "until 5 coinNumberText: 2250",
@@ -106,6 +83,26 @@ public class MenuTests
             Game.AssertReached(output);
             Assert.Contains("no RectTransform on an active LevelUpCanvasGameObject", output);
         }, "\"firstMax\": 100, \"maxStep\": 50", "\"firstMax\": 1, \"maxStep\": 0");
+    }
+
+    // The player quits during a match and starts again: the match ends by time-out while the menu is
+    // open, and the server's eventPlayerLevelUp shows the popup there; continue resets it on the server.
+    [Fact]
+    public void LevelUpEventShowsThePopupInTheMenuAndContinueResetsIt()
+    {
+        Game.WithData(edit =>
+        {
+            string data = Game.NewData();
+            Game.AssertReached(Game.Play(data, Loaded, "call MainMenuInfo PrepareMainMenu SkipTutorial", "press Room0/RoomButton", "until 15 OpponentUserNameText"));
+            string output = PlayLoud("CafeBazaar", data, null, "until 20 userNameText:", "until 20 \"comm\":\"eventPlayerLevelUp\"", "until 2 newLevelNumberText: 6",
+                "call LevelUp PrepareLevelUp CallServerForResetLevelUp", "call LevelUp PrepareLevelUp DisableLevelUpCanvas", "until 5 coinNumberText: 2250", "wait 1",
+                "call LevelUpCanvasGameObject RectTransform get_name");
+            Game.AssertReached(output);
+            Assert.Contains("no RectTransform on an active LevelUpCanvasGameObject", output);
+            // Neither this start's profile nor the one after continue queued a level-up.
+            Assert.DoesNotContain("AddPopup LevelUp", output);
+        }, "\"firstMax\": 100, \"maxStep\": 50", "\"firstMax\": 1, \"maxStep\": 0",
+           "\"turnTimeOut\": \"63\"", "\"turnTimeOut\": \"9\"", "\"turnExtendSeconds\": 15", "\"turnExtendSeconds\": 1");
     }
 
     [Fact]
@@ -147,7 +144,7 @@ public class MenuTests
     [Fact]
     public void BlacklistedVersionGetsABlockingUpdatePopupAndMaintenanceShowsWhenSwitchedOn()
     {
-        WithData(edit =>
+        Game.WithData(edit =>
         {
             string data = Game.NewData();
             // Maintenance goes on while the player is in the menu: the server pushes it.
@@ -170,7 +167,7 @@ public class MenuTests
     [Fact]
     public void RatingPopupAfterAMatchOpensTheInAppReviewAndIsNotAskedAgain()
     {
-        WithData(edit =>
+        Game.WithData(edit =>
         {
             string output = Game.PlayIn("GooglePlay", Game.NewData(), Then(PlayOnce,
                 "call GoogleFeedbackPopupGameObject RectTransform get_name",
@@ -187,16 +184,49 @@ public class MenuTests
         }, "\"commentAfterMatches\": 5", "\"commentAfterMatches\": 1");
     }
 
+    // With Bazaar on the phone the rating popup is Bazaar's: shown once (resetShowComment goes with it),
+    // five stars lead to Bazaar's comment page, and the next start does not ask again.
     [Fact]
-    public void GooglePlayRestrictionModesHideCoinsAndRoomFees()
+    public void BazaarRatingPopupOpensBazaarsCommentPageAndIsNotAskedAgain()
     {
-        WithData(edit =>
+        Game.WithData(edit =>
         {
-            string high = Game.PlayIn("GooglePlay", Game.NewData(), "until 20 userNameText: Guest", "wait 2", "texts");
+            string data = Game.NewData();
+            string[] bazaar = { "--market", "CafeBazaar", "--data", data, "--installed", "com.farsitel.bazaar" };
+            string output = Game.Run(bazaar, null, null, Then(PlayOnce, "call CommentInBazaarCanvas RectTransform get_name",
+                "call Misc CommentController AcceptCommentAction", "call commentInBazaarGameObject RectTransform get_name", "call MainMenuInfo PrepareMainMenu ShowBazaarRateWindow", "texts"));
+            Game.AssertReached(output);
+            var lines = Lines(output);
+            Assert.Contains("CommentInBazaarCanvas", lines);
+            Assert.Contains("commentInMarketButtonText: نظر در بازار", output);
+            Assert.Contains("commentInBazaarGameObject", lines);
+            Assert.Contains("Android startActivity: android.content.Intent Action=android.content.Intent.ACTION_EDIT Data=bazaar://details?id=com.galveno.backgammon Package=com.farsitel.bazaar", lines);
+            output = Game.Run(bazaar, null, null, Loaded, "wait 2", "call PopupsOrderController PopupsOrderController ContainsPopup Rating");
+            Game.AssertReached(output);
+            Assert.Equal("False", Lines(output)[Lines(output).IndexOf("> call PopupsOrderController PopupsOrderController ContainsPopup Rating") + 1]);
+        }, "\"commentAfterMatches\": 5", "\"commentAfterMatches\": 1");
+    }
+
+    // Both modes: the menu, a match (is its chat button shown?) and back (is the spinner queued?).
+    [Fact]
+    public void GooglePlayRestrictionModesHideCoinsRoomFeesChatAndSpinner()
+    {
+        string[] matchAndBack = { "call MainMenuInfo PrepareMainMenu SkipTutorial", "press Room0/RoomButton", "until 15 OpponentUserNameText", "wait 0.5",
+            "call chatButtonGameObject RectTransform get_name", "call StartGame PrepareStartGame LeaveMatchButtonListener", "wait 2", "press BackToMenuGameObject",
+            "until 15 RoomsScrollAnimation.FinishAnimation", "wait 1", "call PopupsOrderController PopupsOrderController ContainsPopup Spinner" };
+        Game.WithData(edit =>
+        {
+            string high = Game.PlayIn("GooglePlay", Game.NewData(), Then(new[] { "until 20 userNameText: Guest", "wait 2", "texts" }, matchAndBack));
             edit("\"gprating\": \"high\"", "\"gprating\": \"low\"");
-            string low = Game.PlayIn("GooglePlay", Game.NewData(), Loaded, "texts");
+            string low = Game.PlayIn("GooglePlay", Game.NewData(), Then(new[] { Loaded, "texts" }, matchAndBack));
             Game.AssertReached(high);
             Game.AssertReached(low);
+            // High hides the match's chat; neither mode queues the spinner (the unrestricted menu does).
+            Assert.Contains("no RectTransform on an active chatButtonGameObject", high);
+            Assert.Contains("chatButtonGameObject", Lines(low));
+            Func<string, string> spinnerQueued = o => { var l = Lines(o); return l[l.IndexOf("> " + matchAndBack[matchAndBack.Length - 1]) + 1]; };
+            Assert.Equal("False", spinnerQueued(high));
+            Assert.Equal("False", spinnerQueued(low));
             Assert.Contains("inCoinShopCoinNumberText: 1000", high);   // the profile came
             Assert.DoesNotContain("coinNumberText:", high);
             Assert.DoesNotContain("EnterCoinImage", high);

@@ -23,7 +23,7 @@ public class PurchaseTests
 
     // Runs the player in this process as its Program.Main does, with the commands typed in order;
     // "pay <store>" is the test's own call that makes that store stand-in's next purchase paid.
-    static string PlayHere(string market, string installed, params string[] commands)
+    internal static string PlayHere(string market, string installed, params string[] commands)
     {
         Game.StartServer();
         var context = new PlayerContext(Path.GetDirectoryName(Game.Built("player", "Player.dll")));

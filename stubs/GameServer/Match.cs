@@ -216,6 +216,7 @@ namespace GameServer
     {
         public Player P; public JsonData Bot; public int BotId;
         public bool Extended; public int Hits, CoinBefore, LevelBefore, LevelXpBefore;
+        public int Drops, DropsTold; // the player's sockets closed mid-match, and how many of them the hit-and-run notice told of
         public Dictionary<string, object> Xp, Agm;
         public int Id { get { return P != null ? P.Id : BotId; } }
         public string Name { get { return P != null ? P.Name : Str(Bot, "name"); } }
@@ -642,6 +643,21 @@ namespace GameServer
                 if (s.P != null && s.P.Level > s.LevelBefore && s.P.LevelUp != null)
                     Tell(m, i, O("comm", "eventPlayerLevelUp", "level", s.P.LevelUp["level"], "prize", s.P.LevelUp["prize"]));
             }
+            // A robot that lost asks for a rematch, unless the player asked first.
+            int bot = m.S[1].P == null ? 1 : 0;
+            if (m.Mode == "normal" && m.S[bot].P == null && winner != bot)
+                After(RobotDelay, () => { if (m.RematchFrom == -1 && m.S[winner].P.Match == m) Ask(m, bot); });
+        }
+
+        // ---- hit and run: a player whose socket closed mid-match is told of it on logging in again ----
+        public static void Dropped(Player p) { if (Running(p)) p.Match.S[p.Match.SideOf(p)].Drops++; }
+
+        public static void Rejoined(Player p)
+        {
+            var s = Running(p) ? p.Match.S[p.Match.SideOf(p)] : null;
+            if (s == null || s.Drops == s.DropsTold) return;
+            s.DropsTold = s.Drops;
+            p.Send(O("comm", "eventHitAndRun", "text", Str(Data["texts"], "hitAndRun").Replace("{count}", s.Drops.ToString())));
         }
 
         // ---- rematch ----
@@ -651,17 +667,25 @@ namespace GameServer
             if (m == null || !m.Over || m.Mode != "normal") { p.Send(Players.Fail("rematchRequest", "match is over or not exists")); return; }
             if (p.Coin < m.Fee) { p.Send(Players.Fail("rematchRequest", "not enough coins", "coin")); return; }
             int side = m.SideOf(p), other = 1 - side;
-            if (m.RematchFrom == other) { AnswerRematch(m, side, true); return; }
-            m.RematchFrom = side;
+            // Both asked: the later request answers the earlier one.
+            if (m.RematchFrom == other) { p.Send(O("comm", "rematchResponse", "result", true, "accepted", true)); AnswerRematch(m, side, true); return; }
             int timeout = Int(Data["match"], "rematchTimeout", 15);
             p.Send(O("comm", "rematchRequest", "result", true, "waitingMessage", Str(Data["texts"], "waitingMessage"), "rematchTimeout", timeout));
             if (m.S[other].P == null)
             {
+                m.RematchFrom = side;
                 After(RobotDelay, () => { if (p.Match == m && m.RematchFrom == side) AnswerRematch(m, other, true); });
                 return;
             }
-            Tell(m, other, O("comm", "eventRematchRequest"));
-            After(timeout * 1000, () =>
+            Ask(m, side);
+        }
+
+        // `side` asks the other for a rematch; unanswered, it times out for both.
+        static void Ask(Match m, int side)
+        {
+            m.RematchFrom = side;
+            Tell(m, 1 - side, O("comm", "eventRematchRequest"));
+            After(Int(Data["match"], "rematchTimeout", 15) * 1000, () =>
             {
                 if (m.RematchFrom != side) return;
                 m.RematchFrom = -1;
@@ -682,7 +706,7 @@ namespace GameServer
         static void AnswerRematch(Match m, int side, bool accepted)
         {
             int asker = 1 - side;
-            m.RematchFrom = -1;
+            m.RematchFrom = accepted ? -2 : -1;   // -2: the rematch is on, nobody asks again
             Tell(m, asker, O("comm", "eventRematchResponse", "accepted", accepted));
             if (!accepted) return;
             var next = new Match { Room = m.Room, Mode = m.Mode, IsRematch = true, Score = (int[])m.Score.Clone() };

@@ -23,6 +23,7 @@ namespace GameServer
         public string LastWeekKey; public int LastWeekXp, SeenLeague; public HashSet<string> ToolTips = new HashSet<string>();
         public bool SecondSpinUsed, Invited, CommentDone, RegisterDismissed;
         public HashSet<string> Offers = new HashSet<string>();
+        public HashSet<int> ViewedAssets = new HashSet<int>();
         public Dictionary<string, int> Verified = new Dictionary<string, int>();
         public Dictionary<string, object> LastOrder, StartedOffer;
         public string PendingEmail; public int PendingCode;
@@ -64,10 +65,12 @@ namespace GameServer
         // ---- levels, coins, periods ----
         public static int MaxXp(int level) { var l = Data["levels"]; return Int(l, "firstMax") + Int(l, "maxStep") * (level - 1); }
         static int LevelPrize(int level) { var l = Data["levels"]; return Int(l, "prizeBase") + Int(l, "prizeStep") * (level - 1); }
-        static string Today() { return DateTime.UtcNow.ToString("yyyy-MM-dd"); }
-        static string Week() { var d = DateTime.UtcNow; return ISOWeek.GetYear(d) + "-W" + ISOWeek.GetWeekOfYear(d); }
-        static string Month() { return DateTime.UtcNow.ToString("yyyy-MM"); }
-        static string LastWeek() { var d = DateTime.UtcNow.AddDays(-7); return ISOWeek.GetYear(d) + "-W" + ISOWeek.GetWeekOfYear(d); }
+        // Days, weeks and months follow a clock that data.json's clockDays sets ahead (a test can end a week).
+        static DateTime Clock() { return DateTime.UtcNow.AddDays(Dbl(Data, "clockDays")); }
+        static string Today() { return Clock().ToString("yyyy-MM-dd"); }
+        static string Week() { var d = Clock(); return ISOWeek.GetYear(d) + "-W" + ISOWeek.GetWeekOfYear(d); }
+        static string Month() { return Clock().ToString("yyyy-MM"); }
+        static string LastWeek() { var d = Clock().AddDays(-7); return ISOWeek.GetYear(d) + "-W" + ISOWeek.GetWeekOfYear(d); }
 
         public static void AddXp(Player p, int xp)
         {
@@ -156,6 +159,7 @@ namespace GameServer
                 case "resetShowRegister": p.RegisterDismissed = true; break;
                 case "viewInviteNotification": p.InviteSeen = p.InviteCount; break;
                 case "viewToolTip": p.ToolTips.Add(Str(j, "tooltip", "")); break;
+                case "viewAsset": p.ViewedAssets.Add(Int(j, "assetId")); break;
                 default: Matches.Handle(p, comm, j); break;
             }
         }
@@ -178,6 +182,7 @@ namespace GameServer
             if (Has(j, "market") && Str(j, "market") != "") p.Market = Str(j, "market");
             Bind(s, p);
             s.Reply(LoginAnswer("loginPlayer", p, false));
+            Matches.Rejoined(p);
         }
 
         static readonly Regex EmailRx = new Regex(@"^[^@\s""]+@[^@\s""]+\.[^@\s""]+$");
@@ -295,7 +300,30 @@ namespace GameServer
             }
             return list;
         }
-        static string Url(string file) { return string.IsNullOrEmpty(file) ? "" : Str(Data, "assetBaseUrl", "") + file; }
+        static string Url(string file) { return string.IsNullOrEmpty(file) ? "" : BaseUrl() + file; }
+        // data.json's assetBaseUrl is a path on this server's own port ("/assets/").
+        static string BaseUrl() { return "http://localhost:" + Port + Str(Data, "assetBaseUrl", "/assets/"); }
+
+        // Any file under the asset path is a blank placeholder made here: a 1x1 PNG for images, a
+        // few bytes for a bundle (the client's bundle stand-in accepts any file).
+        static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg==");
+        public static void ServeFile(string path, WebSocketSharp.Net.HttpListenerResponse res)
+        {
+            string root = Str(Data, "assetBaseUrl", "/assets/");
+            path = path.Split('?')[0];
+            Log("<- GET " + path);
+            if (!path.StartsWith(root) || path.Length == root.Length) { res.StatusCode = 404; res.Close(); return; }
+            bool png = path.EndsWith(".png", StringComparison.OrdinalIgnoreCase);
+            res.ContentType = png ? "image/png" : "application/octet-stream";
+            WebSocketSharp.Ext.WriteContent(res, png ? Png : System.Text.Encoding.ASCII.GetBytes("blank bundle " + path.Substring(root.Length)));
+        }
+        // data.json "assets" (new content bundles): all are offered for caching (getAssets), those a
+        // player has not yet viewed as new (newAssets, the first shown as a popup).
+        static List<object> Assets(Player p, bool unseen)
+        {
+            return L(Data["assets"].Cast<JsonData>().Where(a => !unseen || !p.ViewedAssets.Contains(Int(a, "id")))
+                .Select(a => O("id", Int(a, "id"), "file", Str(a, "file"), "objectName", Str(a, "objectName"), "version", Int(a, "version"), "isForce", Str(a, "isForce", "false"))));
+        }
         static JsonData Find(string listKey, int id) { foreach (JsonData x in Data[listKey]) if (Int(x, "id") == id) return x; return null; }
 
         static void BuyAvatar(Player p, JsonData j)
@@ -383,7 +411,7 @@ namespace GameServer
             {
                 p.Coin += coin;
                 p.LastOrder = O("id", token, "product", product, "price", price, "coin", coin, "isSpecialOffer", offer ? "true" : "false", "offerSegment", offer ? Str(Data["specialOffer"], "offerName") : "none");
-                if (offer) p.StartedOffer = O("start", 0L); // bought: the offer is over
+                if (offer) (p.StartedOffer = p.StartedOffer ?? O("id", ""))["start"] = 0L; // bought: the offer is over
             }
             p.Send(O("comm", comm, "result", true, "verifiedCount", count, "coin", coin, "price", price, "isSpecialOffer", offer ? "true" : "false",
                 "offerSegment", offer ? Str(Data["specialOffer"], "offerName") : "none"));
@@ -392,7 +420,7 @@ namespace GameServer
         static void StartSpecialOffer(Player p, JsonData j)
         {
             if (Data["specialOffer"] == null || Str(j, "offer") != Str(Data["specialOffer"], "offerName")) { p.Send(Fail("startSpecialOffer", "No such offer")); return; }
-            if (p.StartedOffer == null) p.StartedOffer = O("start", Now());
+            if (p.StartedOffer == null) p.StartedOffer = O("start", Now(), "id", Str(j, "id"), "showTime", Str(j, "lastStartedOfferShowTime"));
             p.Send(O("comm", "startSpecialOffer", "result", true, "offer", Str(j, "offer")));
         }
 
@@ -520,6 +548,22 @@ namespace GameServer
                 "player", O("name", p.Name, "avatar", p.Avatar, "levelNumber", p.Level, "weekly", RankOf(p, "weekly"), "monthly", RankOf(p, "monthly"), "allTime", RankOf(p, "allTime")));
         }
 
+        // data.json's vitrin (null for none): a competition's state follows its start and end (unix seconds), or a smart vitrin's item order.
+        static List<object> Vitrin()
+        {
+            var v = Data["vitrin"];
+            if (v == null) return new List<object>();
+            long now = Now(), start = Int(v, "start"), end = Int(v, "end");
+            var item = O("itemType", Str(v, "itemType"), "vitrinAsset", O("baseUrl", BaseUrl(), "file", Str(v, "file"), "objectName", Str(v, "objectName"), "version", Int(v, "version")));
+            foreach (var k in new[] { "texts", "rulesText", "buttonText", "leaderBoardText", "competitionType", "vitrins" }) if (Has(v, k)) item[k] = v[k];
+            if (Str(v, "itemType") == "competition")
+            {
+                item["competitionStartTimestamp"] = start; item["competitionEndTimestamp"] = end;
+                item["state"] = now < start ? "announcement" : now < end ? "competition" : "results";
+            }
+            return L(new[] { item });
+        }
+
         static void Competition(Player p)
         {
             p.Send(O("comm", "getCompetitionLeaderBoard", "result", true, "board", O("competition", Rows("weekly")), "scoreText", Str(Data["texts"], "competitionScoreText"),
@@ -625,7 +669,8 @@ namespace GameServer
             foreach (JsonData rm in Data["rooms"])
                 rooms.Add(O("id", Int(rm, "id"), "name", Str(rm, "name"), "nameEn", Str(rm, "nameEn"), "entryFee", Int(rm, "entryFee"), "maxPrize", Int(rm, "prize"),
                     "unlockLevel", Int(rm, "unlockLevel"), "locked", p.Level < Int(rm, "unlockLevel") ? "true" : "false", "enabled", "true",
-                    "isAssetBundle", "false", "isTemporary", "false", "remainedTime", 0, "agmCoinPack", Str(rm, "agmCoinPack")));
+                    "isAssetBundle", Has(rm, "assetBundle") ? "true" : "false", "isTemporary", "false", "remainedTime", 0, "agmCoinPack", Str(rm, "agmCoinPack"),
+                    "assetBundle", Has(rm, "assetBundle") ? O("file", Url(Str(rm["assetBundle"], "file")), "version", Int(rm["assetBundle"], "version")) : null));
 
             var offers = L(Data["freeOffers"].Cast<JsonData>().Select(o => O("type", Str(o, "type"), "coin", Int(o, "coin"), "claimed", Str(o, "type") != "videoAd" && p.Offers.Contains(Str(o, "type")))));
             var inv = Data["invitation"];
@@ -662,8 +707,9 @@ namespace GameServer
                 "getShopPackages", shop, "player", player, "itemsShopLevel", Int(Data, "itemsShopLevel"),
                 "checkUpdate", O("result", needUpdate, "blackList", CompareVersion(version, Str(up, "minVersion")) < 0, "message", Str(up, "message"),
                     "link", Str(up, "link"), "updateTextInSetting", Str(up, "updateTextInSetting"), "coinValue", Int(up, "coinValue")),
-                "newAssets", O("assets", new List<object>(), "vitrin", new List<object>()), "baseUrl", Str(Data, "assetBaseUrl", ""),
-                "emailCoins", Int(r, "emailCoins"), "cdn", Data["cdn"], "getAssets", null,
+                "newAssets", O("assets", Assets(p, true), "vitrin", Vitrin()), "baseUrl", BaseUrl(),
+                "emailCoins", Int(r, "emailCoins"), "cdn", O("splash", O("version", Int(Data["cdn"]["splash"], "version"), "url", Url(Str(Data["cdn"]["splash"], "url")))),
+                "getAssets", O("result", true, "baseUrl", BaseUrl(), "assets", Assets(p, false)),
                 "getRooms", O("result", true, "coin", p.Coin, "rooms", rooms), "getCustomDimensions", AbTests(p),
                 "getFreeOffers", O("result", true, "offers", offers), "getInvitation", invitation, "support", Data["support"],
                 "adService", adService, "specialOffer", SpecialOffer(p), "enableSpinner", Flag(Data, "enableSpinner") ? "true" : "false",
@@ -688,20 +734,25 @@ namespace GameServer
                 "value", t["groups"][p.Id % t["groups"].Count].ToString()))));
         }
 
-        // data.json's special offer: offered in full until the client starts its timer, then counting down.
+        // data.json's special offer: enabled, with no lastOffer ("null") until the client starts it
+        // (startSpecialOffer, with its id and trigger), then the started one counting down; once
+        // ended or bought its id is the last ended one.
         static Dictionary<string, object> SpecialOffer(Player p)
         {
             var so = Data["specialOffer"];
             if (so == null) return O("result", false);
-            long left = Int(so, "durationSeconds", 3600) - (p.StartedOffer == null ? 0 : Now() - (long)p.StartedOffer["start"]);
-            string name = Str(so, "offerName"), id = name + "-" + p.Id;
-            if (left <= 0) return O("result", false, "lastEndedOfferId", id);
-            var last = O("offerId", id, "currentOfferName", name, "productName", Str(so, "productName"), "showTime", Now().ToString(),
+            var st = p.StartedOffer;
+            long left = st == null ? 0 : Math.Max(0, Int(so, "durationSeconds", 3600) - (Now() - (long)st["start"]));
+            string name = Str(so, "offerName");
+            var assets = O(name, O(Str(so, "offerType"), L(so["specialAssets"].Cast<JsonData>().Select(a => L(new object[] { Url(a[0].ToString()), a[1].ToString() })))));
+            if (left == 0) return O("result", true, "remainedTime", 0, "lastOffer", "null", "offersStates", O(name, true), "specialAssets", assets,
+                "lastEndedOfferId", st == null ? "" : st["id"], "properties", new List<object>());
+            var last = O("offerId", st["id"], "currentOfferName", name, "productName", Str(so, "productName"), "showTime", st["showTime"],
                 "initPrice", Str(so, "initPrice"), "currentPrice", Str(so, "currentPrice"), "discountPercent", Str(so, "discountPercent"), "timeRemained", left.ToString(),
                 "offerType", Str(so, "offerType"), "coinValue", Str(so, "coinValue"), "bundleText", Str(so, "bundleText"), "bundleType", Str(so, "bundleType"),
                 "bundleIds", Str(so, "bundleIds", ""), "sureToCloseOffer", Str(so, "sureToCloseOffer"), "assetIndex", Int(so, "assetIndex"),
                 "notifEnabled", Str(so, "notifEnabled"), "boxLabelText", Str(so, "boxLabelText"));
-            return O("result", true, "remainedTime", (int)left, "lastOffer", last, "offersStates", O(name, true), "specialAssets", so["specialAssets"],
+            return O("result", true, "remainedTime", (int)left, "lastOffer", last, "offersStates", O(name, true), "specialAssets", assets,
                 "lastEndedOfferId", "", "properties", new List<object>());
         }
     }

@@ -22,7 +22,7 @@ namespace GameServer
         public static readonly object Gate = new object();
         public static JsonData Data;
         public static Random Rng = new Random();
-        public static int RobotDelay, MatchWait, VsDelay, TurnSeconds;
+        public static int RobotDelay, MatchWait, VsDelay, TurnSeconds, Port;
         public static bool NoRobot;
         static string[] args;
 
@@ -44,7 +44,10 @@ namespace GameServer
             Players.Init();
             WatchData(dataPath, File.GetLastWriteTimeUtc(dataPath));
 
-            var wss = new WebSocketServer(IPAddress.Parse(Setting("listen", "127.0.0.1")), port, false);
+            Port = port;
+            // One port for the WebSocket and the asset files (HTTP GET under data.json's assetBaseUrl).
+            var wss = new HttpServer(IPAddress.Parse(Setting("listen", "127.0.0.1")), port, false);
+            wss.OnGet += (s, e) => Players.ServeFile(e.Request.RawUrl, e.Response);
             wss.KeepClean = false;
             wss.Log.Output = (d, path) => Log("   (socket) " + d.Message.Split('\n')[0]);
             wss.AddWebSocketService<Session>("/");
@@ -228,7 +231,7 @@ namespace GameServer
             lock (Server.Gate)
             {
                 Server.Log("== disconnect " + Who());
-                if (Player != null && Player.Session == this) Player.Session = null;
+                if (Player != null && Player.Session == this) { Player.Session = null; Matches.Dropped(Player); }
             }
         }
 

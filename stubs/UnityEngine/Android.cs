@@ -26,14 +26,14 @@ namespace UnityEngine
                 Debug.Log("Android startActivity: " + args[0]);
             }
         }
-        // Intent setters return the intent; a launch intent exists only for an installed app; other calls give an object of that name.
+        // Intent setters return the intent; a launch intent exists only for an installed app; Uri.parse gives its address; other calls give an object of that name.
         public T Call<T>(string methodName, params object[] args)
         {
             if (methodName.StartsWith("set") && args.Length > 0) data[methodName.Substring(3)] = args[0];
             if (typeof(T) != typeof(AndroidJavaObject)) return default(T);
             if (methodName == "getLaunchIntentForPackage") return EngineHost.InstalledApps.Contains(args[0] as string) ? (T)(object)new AndroidJavaObject("android.content.Intent") : default(T);
             if (methodName.StartsWith("set")) return (T)(object)this;
-            return (T)(object)new AndroidJavaObject(methodName, args);
+            return (T)(object)new AndroidJavaObject(methodName == "parse" ? args[0].ToString() : methodName, args);
         }
         public T CallStatic<T>(string methodName, params object[] args) { return Call<T>(methodName, args); }
         public void CallStatic(string methodName, params object[] args) { Call(methodName, args); }

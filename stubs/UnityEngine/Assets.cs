@@ -201,7 +201,7 @@ namespace UnityEngine
         internal readonly List<string> loadedNames = new List<string>();
         public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-        // Every asked asset exists: a blank object of the asked type named after the file (a prefab GameObject for GameObject).
+        // Every asked asset exists: a blank object of the asked type named after the file (for GameObject a prefab with EngineHost.BundlePrefabComponents).
         public Object LoadAsset(string name, Type type)
         {
             if (destroyed || name == null) return null;
@@ -209,9 +209,10 @@ namespace UnityEngine
             n = n.Substring(n.LastIndexOf('/') + 1);
             int dot = n.LastIndexOf('.');
             if (dot > 0) n = n.Substring(0, dot);
-            var o = Resources.Placeholder(type == typeof(Object) ? typeof(TextAsset) : type, n);
+            var o = type == typeof(GameObject) ? new GameObject(n, true, EngineHost.BundlePrefabComponents) : Resources.Placeholder(type == typeof(Object) ? typeof(TextAsset) : type, n);
             if (o == null) return null;
             o.name = n;
+            if (o is GameObject && EngineHost.BundlePrefabBuilt != null) EngineHost.BundlePrefabBuilt(name, (GameObject)o);
             loadedNames.Add(name.ToLowerInvariant());
             return o;
         }

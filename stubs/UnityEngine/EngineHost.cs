@@ -34,6 +34,10 @@ namespace UnityEngine
 
         // A prefab asset: in no scene, never active, no messages; Instantiate gives live copies.
         public static GameObject NewPrefab(string name, params Type[] components) { return new GameObject(name, true, components); }
+        // The components a prefab loaded from an asset bundle carries (the game's scripts its bundles use).
+        public static Type[] BundlePrefabComponents = new Type[0];
+        // Called with the asset path and each prefab loaded from a bundle, for the host to give it the prefab's content.
+        public static Action<string, GameObject> BundlePrefabBuilt;
 
         public static void Start(string firstScene)
         {
