@@ -11,6 +11,8 @@ public static class Animations
     static readonly List<KeyValuePair<double, Action>> due = new List<KeyValuePair<double, Action>>();
     static readonly Dictionary<Animator, int> plays = new Dictionary<Animator, int>();
     static readonly HashSet<LoadingVideoController> videos = new HashSet<LoadingVideoController>();
+    // The tutorial video of the GameScene now loaded (the scene builder sets it).
+    public static LoadingVideoController Video;
     static double now;
 
     public static void Hook()
@@ -64,8 +66,9 @@ public static class Animations
     public static void Tick(double seconds)
     {
         now += seconds;
-        foreach (var v in UnityEngine.Object.FindObjectsOfType<LoadingVideoController>())
-            if (videos.Add(v)) { var video = v; After(3, "LoadingVideoController.EndReached", () => videos.Remove(video) && video != null && video.isActiveAndEnabled, video.EndReached); }
+        var video = Video;
+        if (video != null && video.isActiveAndEnabled && videos.Add(video))
+            After(3, "LoadingVideoController.EndReached", () => videos.Remove(video) && video != null && video.isActiveAndEnabled, video.EndReached);
         var ready = due.FindAll(x => x.Key <= now);
         due.RemoveAll(x => x.Key <= now);
         foreach (var x in ready) Commands.Guard(x.Value);

@@ -108,11 +108,12 @@ public static class Commands
     static bool Wait(double seconds, string text)
     {
         double end = clock.Elapsed.TotalSeconds + seconds;
+        int seen = since;
         while (clock.Elapsed.TotalSeconds < end && !EngineHost.HasQuit)
         {
             Step();
             if (text == null) continue;
-            lock (logs) if (logs.Skip(since).Any(l => l.Contains(text))) return true;
+            lock (logs) for (; seen < logs.Count; seen++) if (logs[seen].Contains(text)) return true;
             if (Texts().Any(t => t.Contains(text))) return true;
         }
         return false;
@@ -224,10 +225,10 @@ public static class Commands
         {
             // A drag the game refuses (the first match's drag lesson takes only its own) or takes back (its special
             // case: the move leaves a die it must play unplayable) is remembered for this board and dice; the next is tried.
+            string before = BoardText();   // a refused drag leaves the board as it was
             foreach (var m in moves)
             {
                 Say("auto: drag " + m.Key + " " + (m.Value == 25 ? "off" : m.Value.ToString()));
-                string before = BoardText();
                 int left = rules.remainedMoves;
                 Drag(m.Key, m.Value);
                 if (rules.remainedMoves != left) return;

@@ -75,7 +75,6 @@ public class MyketIABEventListener : MonoBehaviour {
         PurchaseIAP myPurchase = new PurchaseIAP();
         myPurchase.productId = purchase.ProductId;
         myPurchase.orderId = purchase.OrderId;
-        gameObject.GetComponent<InAppStore>()._currentPurchase = myPurchase;
-        gameObject.GetComponent<CheckIABValidate>().CheckPurchaseFromServer(myPurchase, gameObject.GetComponent<InAppStore>().onPurchaseValidated);
+        gameObject.GetComponent<InAppStore>().OnPurchaseFinished(myPurchase);
     }
 }

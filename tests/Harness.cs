@@ -44,12 +44,15 @@ public static class Game
         throw new TimeoutException("the stand-in server did not start");
     }
 
-    static Process Start(string dll, params string[] args)
+    static Process Start(string dll, params string[] args) { return Process.Start(Info(dll, args)); }
+
+    // A program of the solution, started with its input and output redirected.
+    public static ProcessStartInfo Info(string dll, params string[] args)
     {
         var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
         info.ArgumentList.Add(dll);
         foreach (var a in args) info.ArgumentList.Add(a);
-        return Process.Start(info);
+        return info;
     }
 
     // Edits the running server's data file (pairs of old and new text) for the body, then restores it;
@@ -92,9 +95,7 @@ public static class Game
     public static string Run(string[] args, string timeZone, Tuple<string, Action> at, params string[] commands)
     {
         StartServer();
-        var p = new Process { StartInfo = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false } };
-        p.StartInfo.ArgumentList.Add(Built("player", "Player.dll"));
-        foreach (var a in args) p.StartInfo.ArgumentList.Add(a);
+        var p = new Process { StartInfo = Info(Built("player", "Player.dll"), args) };
         if (timeZone != null) p.StartInfo.Environment["TZ"] = timeZone;
         var output = new System.Text.StringBuilder();
         p.OutputDataReceived += (s, e) =>
@@ -114,6 +115,12 @@ public static class Game
     }
 
     public static string Play(string data, params string[] commands) { return PlayIn("CafeBazaar", data, commands); }
+
+    // PlayIn with the game's log kept in the output; `at` runs when the player echoes that command.
+    public static string PlayLoud(string market, string data, Tuple<string, Action> at, params string[] commands)
+    {
+        return Run(new[] { "--market", market, "--data", data }, null, at, commands);
+    }
 
     // Each `until` command must have printed ok.
     public static void AssertReached(string output)

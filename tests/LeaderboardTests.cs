@@ -9,12 +9,6 @@ public class LeaderboardTests
 {
     const string MainMenu = "until 20 coinNumberText: 1000";
 
-    // Game.Play with the game's log kept in the output (what a command logs itself is printed only so).
-    static string PlayLogged(string market, params string[] commands)
-    {
-        return Game.Run(new[] { "--market", market, "--data", Game.NewData() }, null, null, commands);
-    }
-
     // A new player earns the match's XP by leaving their first match, then takes a name (the
     // boards ask for one) and opens the leaderboard.
     static string[] Ranked(string name) => new[]
@@ -69,7 +63,7 @@ public class LeaderboardTests
     public void LocalRemindersAreScheduledAndCancelledAsRewardsAreClaimed()
     {
         // The stand-in logs a cancel only for a notification that was scheduled.
-        string output = PlayLogged("CafeBazaar", "until 20 notification 4 scheduled in 1.00:00:00",
+        string output = Game.PlayLoud("CafeBazaar", Game.NewData(), null, "until 20 notification 4 scheduled in 1.00:00:00",
             "call MainMenuInfo PrepareMainMenu ClaimDailyCoin",
             "until 5 notification 4 cancelled",
             "until 5 notification 5 scheduled in 1.00:00:00",
@@ -97,7 +91,7 @@ public class LeaderboardTests
     [Fact]
     public void RemoteConfigValuesAreFetchedAndServerConfigSentOn()
     {
-        string output = PlayLogged("CafeBazaar", MainMenu,
+        string output = Game.PlayLoud("CafeBazaar", Game.NewData(), null, MainMenu,
             "config serverConfig_turnSeconds=30; abtest_array={\"offer_enabled\":\"false\"}",
             "call MainMenuInfo PrepareMainMenu ClaimDailyCoin", "until 5 GetRemoteConfigs isEnabled false");
         Game.AssertReached(output);
@@ -114,7 +108,7 @@ public class LeaderboardTests
         Game.WithData(edit =>
         {
             string data = Game.NewData();
-            Func<string[], string> play = cmds => Game.Run(new[] { "--market", "CafeBazaar", "--data", data }, null, null, cmds);
+            Func<string[], string> play = cmds => Game.PlayLoud("CafeBazaar", data, null, cmds);
             string output = play(new[] { MainMenu, "until 10 Davinci: downloaded " + Splash,
                 "call ChangeScene ChangeScene StartSceneLoading GameScene", "until 10 EnableRollDiceButton",
                 "call StartGame PrepareStartGame LeaveMatchButtonListener", "until 5 IncrementLevelAction",
@@ -155,7 +149,7 @@ public class LeaderboardTests
                 "call NewLeaderboard NewLeaderboardController ChooseOstan 5",   // Gilan, a province no other test picks
                 "call NewLeaderboard NewLeaderboardController SendChoosedOstanAction", "until 5 OstanNameText: Gilan"));
             edit("\"clockDays\": 0,", "\"clockDays\": 7,");
-            string output = Game.Run(new[] { "--market", "CafeBazaar", "--data", data }, null, null,
+            string output = Game.PlayLoud("CafeBazaar", data, null,
                 "until 20 popups.ContainsKey NewLeaderboardRewardPopop", "texts", "call Claim2RewardPopupGameObject RectTransform get_name",
                 "press Claim2RewardButton", "until 5 coinNumberText: 1500", "wait 4", "call Claim2RewardPopupGameObject RectTransform get_name");
             Game.AssertReached(output);

@@ -21,15 +21,8 @@ public class MatchTests
 
         public Live()
         {
-            string data = Game.NewData();
-            var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            var root = bin;
-            while (!File.Exists(Path.Combine(root.FullName, "Backgammon.sln"))) root = root.Parent;
-            var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-            foreach (var a in new[] { Path.Combine(root.FullName, "player", "bin", bin.Parent.Name, "net10.0", "Player.dll"), "--quiet", "--market", "CafeBazaar", "--data", data })
-                info.ArgumentList.Add(a);
             Game.StartServer();
-            p = Process.Start(info);
+            p = Process.Start(Game.Info(Game.Built("player", "Player.dll"), "--quiet", "--market", "CafeBazaar", "--data", Game.NewData()));
             p.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Add(e.Data); };
             p.BeginOutputReadLine();
             // Skip the tutorial (its match is left), then leave the first real match (the drag lesson's).

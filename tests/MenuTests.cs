@@ -24,12 +24,6 @@ public class MenuTests
 
     static List<string> Lines(string output) { return output.Replace("\r", "").Split('\n').ToList(); }
 
-    // Game.PlayIn without --quiet, for what the game only logs (the links it opens); `at` runs when the player echoes that command.
-    static string PlayLoud(string market, string data, Tuple<string, Action> at, params string[] commands)
-    {
-        return Game.Run(new[] { "--market", market, "--data", data }, null, at, commands);
-    }
-
     [Fact]
     public void MainMenuLoadFillsProfileRoomsAndShopAndShowsTheQueuedTooltip()
     {
@@ -94,7 +88,7 @@ public class MenuTests
         {
             string data = Game.NewData();
             Game.AssertReached(Game.Play(data, Loaded, "call MainMenuInfo PrepareMainMenu SkipTutorial", "press Room0/RoomButton", "until 15 OpponentUserNameText"));
-            string output = PlayLoud("CafeBazaar", data, null, "until 20 userNameText:", "until 20 \"comm\":\"eventPlayerLevelUp\"", "until 2 newLevelNumberText: 6",
+            string output = Game.PlayLoud("CafeBazaar", data, null, "until 20 userNameText:", "until 20 \"comm\":\"eventPlayerLevelUp\"", "until 2 newLevelNumberText: 6",
                 "call LevelUp PrepareLevelUp CallServerForResetLevelUp", "call LevelUp PrepareLevelUp DisableLevelUpCanvas", "until 5 coinNumberText: 2250", "wait 1",
                 "call LevelUpCanvasGameObject RectTransform get_name");
             Game.AssertReached(output);
@@ -109,7 +103,7 @@ public class MenuTests
     public void SettingsKeepMusicAndSoundOffAcrossStartsOpenSupportAndAskBeforeExit()
     {
         string data = Game.NewData();
-        string output = PlayLoud("CafeBazaar", data, null, Then(PlayOnce, "call SoundController SoundController ChangeMusicState",
+        string output = Game.PlayLoud("CafeBazaar", data, null, Then(PlayOnce, "call SoundController SoundController ChangeMusicState",
             "call SoundController SoundController ChangeSoundEffectState", "call _mainMusicAudioSource AudioSource get_isPlaying",
             "press supportInSettingButton", "call _exitPopupGameObject RectTransform get_name", "key Escape", "call _exitPopupGameObject RectTransform get_name"));
         Game.AssertReached(output);
@@ -149,7 +143,7 @@ public class MenuTests
             string data = Game.NewData();
             // Maintenance goes on while the player is in the menu: the server pushes it.
             var switchOn = Tuple.Create("until 15 eventMaintenance", (Action)(() => edit("\"maintenance\": { \"on\": false", "\"maintenance\": { \"on\": true")));
-            string output = PlayLoud("CafeBazaar", data, switchOn, Loaded, "until 5 _updatePopupDescriptionText: Please update", "press _updatePopupCloseButtonGameObject",
+            string output = Game.PlayLoud("CafeBazaar", data, switchOn, Loaded, "until 5 _updatePopupDescriptionText: Please update", "press _updatePopupCloseButtonGameObject",
                 "until 5 updateCoinInSettingText: +100", "press updateWithCoinInSettingButton", "until 15 eventMaintenance",
                 "until 2 _MaintenanceDescriptionText: The server is being updated.");
             Game.AssertReached(output);

@@ -1,8 +1,6 @@
 // Stand-in for Yandex AppMetrica's Unity plugin (global AppMetrica; nothing is sent): Instance is
-// never null; each report is appended to AppMetrica.Calls, e.g. "ReportEvent IAP {coin=100, ...}".
+// never null and takes every report.
 using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
 
 public interface IYandexAppMetrica
 {
@@ -13,22 +11,12 @@ public interface IYandexAppMetrica
 
 public static class AppMetrica
 {
-    // Calls may come from several threads: lock it to read.
-    public static readonly List<string> Calls = new List<string>();
+    public static IYandexAppMetrica Instance { get; } = new Reporter();
 
-    public static IYandexAppMetrica Instance { get; } = new Recorder();
-
-    sealed class Recorder : IYandexAppMetrica
+    sealed class Reporter : IYandexAppMetrica
     {
-        static void Record(string call) { lock (Calls) Calls.Add(call); }
-
-        public void ReportEvent(string message) { Record("ReportEvent " + message); }
-
-        public void ReportEvent(string message, IDictionary<string, object> parameters)
-        {
-            Record("ReportEvent " + message + " {" + string.Join(", ", parameters.Select(kv => kv.Key + "=" + System.Convert.ToString(kv.Value, CultureInfo.InvariantCulture))) + "}");
-        }
-
-        public void ReportError(string condition, string stackTrace) { Record("ReportError " + condition + " " + stackTrace); }
+        public void ReportEvent(string message) { }
+        public void ReportEvent(string message, IDictionary<string, object> parameters) { }
+        public void ReportError(string condition, string stackTrace) { }
     }
 }

@@ -3,7 +3,7 @@
 // timed by coroutines on the engine's frame loop ("[DOTween]" object, kept across scenes). As in
 // DOTween, a tween starts on the frame after it is created, so a Sequence is built first; a tween
 // put into a Sequence is played by it, at its position (plus its delay), before the Sequence's
-// OnComplete. DOTween.CompleteAll() runs every pending tween to its end at once.
+// OnComplete.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,7 +30,6 @@ namespace DG.Tweening
         internal abstract float Length { get; }
         internal abstract void Plan(float at, List<KeyValuePair<float, Action>> into);
 
-        internal bool Done { get { return steps != null && next >= steps.Count; } }
         internal float NextTime { get { return steps[next].Key; } }
 
         // Runs the steps due by `time`; returns whether steps remain.
@@ -93,28 +92,12 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        static readonly List<Tween> pending = new List<Tween>();
         static DOTweenComponent runner;
 
         public static Sequence Sequence() { return new Sequence(); }
 
-        public static int CompleteAll()
-        {
-            int count = 0;
-            for (int round = 0; round < 100 && pending.Count > 0; round++)
-                foreach (var t in pending.ToArray())
-                {
-                    pending.Remove(t);
-                    if (t.inSequence || t.Done) continue;
-                    t.RunUntil(float.MaxValue);
-                    count++;
-                }
-            return count;
-        }
-
         internal static void Play(Tween t)
         {
-            pending.Add(t);
             if (runner == null)
             {
                 var go = new GameObject("[DOTween]");
@@ -127,14 +110,13 @@ namespace DG.Tweening
         static IEnumerator Run(Tween t)
         {
             yield return null;
-            if (t.inSequence) { pending.Remove(t); yield break; }
+            if (t.inSequence) yield break;
             float now = 0;
             while (t.RunUntil(now))
             {
                 yield return new WaitForSeconds(t.NextTime - now);
                 now = t.NextTime;
             }
-            pending.Remove(t);
         }
     }
 

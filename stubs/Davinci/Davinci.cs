@@ -51,6 +51,6 @@ public class Davinci
         target.sprite = Sprite.Create(texture, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
     }
 
-    public static void ClearCache(string url) { Note("ClearCache " + url); if (File.Exists(CacheFile(url))) File.Delete(CacheFile(url)); }
+    public static void ClearCache(string url) { Note("ClearCache " + url); string file = CacheFile(url); if (File.Exists(file)) File.Delete(file); }
     public static void ClearAllCachedFiles() { Note("ClearAllCachedFiles"); if (Directory.Exists(Folder)) Directory.Delete(Folder, true); }
 }

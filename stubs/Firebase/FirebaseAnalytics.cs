@@ -1,19 +1,14 @@
 // Stand-in for Firebase Analytics and Crashlytics (Firebase.Analytics, Firebase.Crashlytics): nothing
-// is sent; each call is appended to the class's Calls list, e.g. "LogEvent level_up level=3".
+// is sent; every call is taken.
 using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
 
 namespace Firebase.Analytics
 {
     public class Parameter
     {
-        readonly string text;
-        public Parameter(string name, string value) { text = name + "=" + value; }
-        public Parameter(string name, long value) { text = name + "=" + value.ToString(CultureInfo.InvariantCulture); }
-        public Parameter(string name, double value) { text = name + "=" + value.ToString(CultureInfo.InvariantCulture); }
-        public override string ToString() { return text; }
+        public Parameter(string name, string value) { }
+        public Parameter(string name, long value) { }
+        public Parameter(string name, double value) { }
     }
 
     public static class FirebaseAnalytics
@@ -34,22 +29,14 @@ namespace Firebase.Analytics
         public const string ParameterTransactionId = "transaction_id";
         public const string ParameterLevel = "level";
 
-        // Calls come from the main thread and from task continuations: lock it to read.
-        public static readonly List<string> Calls = new List<string>();
+        public static void LogEvent(string name) { }
+        public static void LogEvent(string name, string parameterName, string parameterValue) { }
+        public static void LogEvent(string name, string parameterName, double parameterValue) { }
+        public static void LogEvent(string name, string parameterName, long parameterValue) { }
+        public static void LogEvent(string name, string parameterName, int parameterValue) { }
+        public static void LogEvent(string name, params Parameter[] parameters) { }
 
-        static void Record(string call) { lock (Calls) Calls.Add(call); }
-
-        public static void LogEvent(string name) { Record("LogEvent " + name); }
-        public static void LogEvent(string name, string parameterName, string parameterValue) { LogEvent(name, new Parameter(parameterName, parameterValue)); }
-        public static void LogEvent(string name, string parameterName, double parameterValue) { LogEvent(name, new Parameter(parameterName, parameterValue)); }
-        public static void LogEvent(string name, string parameterName, long parameterValue) { LogEvent(name, new Parameter(parameterName, parameterValue)); }
-        public static void LogEvent(string name, string parameterName, int parameterValue) { LogEvent(name, new Parameter(parameterName, parameterValue)); }
-        public static void LogEvent(string name, params Parameter[] parameters)
-        {
-            Record("LogEvent " + name + " " + string.Join(" ", parameters.Select(p => p.ToString())));
-        }
-
-        public static void SetUserProperty(string name, string property) { Record("SetUserProperty " + name + "=" + property); }
+        public static void SetUserProperty(string name, string property) { }
     }
 }
 
@@ -59,8 +46,6 @@ namespace Firebase.Crashlytics
 
     public static class Crashlytics
     {
-        public static readonly List<string> Calls = new List<string>();
-
-        public static void LogException(Exception exception) { lock (Calls) Calls.Add("LogException " + exception.Message); }
+        public static void LogException(Exception exception) { }
     }
 }

@@ -31,9 +31,7 @@ namespace Firebase.Messaging
     {
         static readonly object gate = new object();
         static EventHandler<MessageReceivedEventArgs> messageReceived;
-        static EventHandler<TokenReceivedEventArgs> tokenReceived;
         static readonly List<FirebaseMessage> heldMessages = new List<FirebaseMessage>();
-        static readonly List<string> heldTokens = new List<string>();
 
         public static event EventHandler<MessageReceivedEventArgs> MessageReceived
         {
@@ -46,16 +44,8 @@ namespace Firebase.Messaging
             remove { lock (gate) messageReceived -= value; }
         }
 
-        public static event EventHandler<TokenReceivedEventArgs> TokenReceived
-        {
-            add
-            {
-                string[] held;
-                lock (gate) { tokenReceived += value; held = heldTokens.ToArray(); heldTokens.Clear(); }
-                foreach (var t in held) value(null, new TokenReceivedEventArgs(t));
-            }
-            remove { lock (gate) tokenReceived -= value; }
-        }
+        // No token is ever given on the stand-in device.
+        public static event EventHandler<TokenReceivedEventArgs> TokenReceived { add { } remove { } }
 
         // Raises MessageReceived on the calling thread (the SDK raises it off the main thread).
         public static void Deliver(FirebaseMessage message)
@@ -65,11 +55,5 @@ namespace Firebase.Messaging
             if (handler != null) handler(null, new MessageReceivedEventArgs(message));
         }
 
-        public static void DeliverToken(string token)
-        {
-            EventHandler<TokenReceivedEventArgs> handler;
-            lock (gate) { handler = tokenReceived; if (handler == null) heldTokens.Add(token); }
-            if (handler != null) handler(null, new TokenReceivedEventArgs(token));
-        }
     }
 }

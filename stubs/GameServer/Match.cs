@@ -285,12 +285,10 @@ namespace GameServer
     {
         static int nextGame = 1, nextTicket = 1;
         static Dictionary<Player, int[]> queue = new Dictionary<Player, int[]>(); // player -> {room, ticket}
-        static readonly HashSet<string> quiet = new HashSet<string> { "startTurn", "endSession", "setGoogleAId", "viewAsset", "viewToolTip", "viewInviteNotification", "setTestGroup" };
 
-        static JsonData RoomById(int id) { foreach (JsonData r in Data["rooms"]) if (Int(r, "id") == id) return r; return null; }
         static long NowMs() { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); }
         static void Tell(Match m, int side, Dictionary<string, object> msg) { var p = m.S[side].P; if (p != null && p.Match == m) p.Send(msg); }
-        static void TellBoth(Match m, Func<Dictionary<string, object>> msg) { Tell(m, 0, msg()); Tell(m, 1, msg()); }
+        static void TellBoth(Match m, Dictionary<string, object> msg) { Tell(m, 0, msg); Tell(m, 1, msg); }
         static bool Running(Player p) { return p.Match != null && !p.Match.Over; }
         static Dictionary<string, object> WithMatch(string comm, Match m) { return O("comm", comm, "match", m.Snapshot()); }
 
@@ -310,7 +308,7 @@ namespace GameServer
                 case "rematchRequest": RematchRequest(p); break;
                 case "rematchResponse": RematchResponse(p, j); break;
                 default:
-                    if (!quiet.Contains(comm) && !comm.StartsWith("serverConfig_")) Log("   (" + comm + " needs no answer here)");
+                    if (!Players.NeedsNoAnswer(comm)) Log("   (" + comm + " needs no answer here)");
                     break;
             }
         }
@@ -319,7 +317,7 @@ namespace GameServer
         static void PlayRandom(Player p, JsonData j)
         {
             int roomId = Int(j, "queueID", 0);
-            JsonData room = RoomById(roomId);
+            JsonData room = Players.Find("rooms", roomId);
             if (Running(p)) { Resend(p, "playRandom"); return; }
             if (room == null) { p.Send(Players.Fail("playRandom", "This room does not exist")); return; }
             if (p.Level < Int(room, "unlockLevel")) { p.Send(Players.Fail("playRandom", "This room is locked")); return; }
@@ -358,7 +356,7 @@ namespace GameServer
             queue.Remove(p);
             p.Send(O("comm", "playTutorial", "result", true));
             if (skip) p.Send(O("comm", "skipTutorial", "result", true));
-            Start(NewMatch(RoomById(Int(Data["tutorial"], "roomId")), p, null, skip ? "tutorialSkip" : "tutorial"));
+            Start(NewMatch(Players.Find("rooms", Int(Data["tutorial"], "roomId")), p, null, skip ? "tutorialSkip" : "tutorial"));
         }
 
         static void LeaveQueue(Player p)
@@ -399,8 +397,8 @@ namespace GameServer
             Roll(m, a, b);
             m.Deadline = NowMs() + VsDelay + m.Limit * 1000L;
             Log("   match " + m.Id + " (" + m.Mode + ", room " + Int(m.Room, "id") + "): " + m.S[0].Name + " vs " + m.S[1].Name + ", side " + m.Turn + " starts with " + m.Dice[0] + "-" + m.Dice[1]);
-            if (m.Mode == "normal") TellBoth(m, () => O("comm", "eventMatchReady"));
-            TellBoth(m, () => WithMatch("eventMatchStart", m));
+            if (m.Mode == "normal") TellBoth(m, O("comm", "eventMatchReady"));
+            TellBoth(m, WithMatch("eventMatchStart", m));
             Arm(m, VsDelay);
         }
 
@@ -423,7 +421,7 @@ namespace GameServer
             m.TurnNumber++;
             Roll(m, Rng.Next(1, 7), Rng.Next(1, 7));
             m.Deadline = NowMs() + m.Limit * 1000L;
-            TellBoth(m, () => WithMatch("eventTurnStart", m));
+            TellBoth(m, WithMatch("eventTurnStart", m));
             Arm(m, 0);
         }
 
@@ -431,8 +429,15 @@ namespace GameServer
         static void Arm(Match m, int delay)
         {
             int seq = ++m.Seq;
-            if (m.S[m.Turn].P == null) After(delay + RobotDelay, () => { if (m.Seq == seq && !m.Over) RobotTurn(m); });
+            if (m.S[m.Turn].P == null) Later(m, delay + RobotDelay, () => RobotTurn(m));
             else TimerAt(m, seq);
+        }
+
+        // Runs the action after `ms` unless the match has moved on (a new turn) or ended by then.
+        static void Later(Match m, int ms, Action a)
+        {
+            int seq = m.Seq;
+            After(ms, () => { if (m.Seq == seq && !m.Over) a(); });
         }
 
         static void TimerAt(Match m, int seq)
@@ -462,11 +467,7 @@ namespace GameServer
             if (!Running(p) || m.SideOf(p) != m.Turn || m.Rolled) return;
             m.Rolled = true;
             Tell(m, 1 - m.Turn, WithMatch("eventDiceRoll", m));
-            if (m.ToPlay.Count == 0)
-            {
-                int seq = m.Seq;
-                After(2 * RobotDelay, () => { if (m.Seq == seq && !m.Over) EndTurn(m, new List<Move>()); });
-            }
+            if (m.ToPlay.Count == 0) Later(m, 2 * RobotDelay, () => EndTurn(m, new List<Move>()));
         }
 
         static void MoveAll(Player p, JsonData j)
@@ -512,8 +513,7 @@ namespace GameServer
         {
             m.Rolled = true;
             Tell(m, 1 - m.Turn, WithMatch("eventDiceRoll", m));
-            int seq = m.Seq;
-            After(RobotDelay, () => { if (m.Seq == seq && !m.Over) EndTurn(m, Robot.Choose(m)); });
+            Later(m, RobotDelay, () => EndTurn(m, Robot.Choose(m)));
         }
 
         // ---- doubling ----
@@ -563,11 +563,7 @@ namespace GameServer
             if (response == "deny") { GameOver(m, asker, "denied"); return; }
             if (response == "doubleAgain") { Offer(m, side, m.Cube * 2); return; }
             Tell(m, asker, WithMatch("eventDoubleResponse", m));
-            if (m.S[m.Turn].P == null && !m.Rolled)
-            {
-                int seq = m.Seq;
-                After(RobotDelay, () => { if (m.Seq == seq && !m.Over && !m.Rolled) RobotRoll(m); });
-            }
+            if (m.S[m.Turn].P == null && !m.Rolled) Later(m, RobotDelay, () => { if (!m.Rolled) RobotRoll(m); });
         }
 
         // ---- chat ----
@@ -636,7 +632,9 @@ namespace GameServer
             }
             Log("   match " + m.Id + " over: " + m.S[winner].Name + " wins (" + reason + ", " + m.March + ", cube " + m.Cube + ")");
             string comm = m.TimedOut ? "eventTurnTimeOut" : "eventGameOver";
-            TellBoth(m, () => { var msg = WithMatch(comm, m); msg["winner"] = m.WinnerInfo(); return msg; });
+            var over = WithMatch(comm, m);
+            over["winner"] = m.WinnerInfo();
+            TellBoth(m, over);
             for (int i = 0; i < 2; i++)
             {
                 var s = m.S[i];
@@ -689,7 +687,7 @@ namespace GameServer
             {
                 if (m.RematchFrom != side) return;
                 m.RematchFrom = -1;
-                TellBoth(m, () => O("comm", "eventRematchTimeOut"));
+                TellBoth(m, O("comm", "eventRematchTimeOut"));
             });
         }
 

@@ -116,6 +116,7 @@ namespace GameServer
         // ---- dispatcher ----
         static readonly HashSet<string> Silent = new HashSet<string> { "rollDice", "startTurn", "requestDouble", "endSession", "setGoogleAId", "resetLevelUp",
             "resetShowComment", "resetShowRegister", "viewAsset", "viewInviteNotification", "viewToolTip", "setTestGroup" };
+        public static bool NeedsNoAnswer(string comm) { return Silent.Contains(comm) || comm.StartsWith("serverConfig_"); }
 
         public static void Handle(Session s, string comm, JsonData j)
         {
@@ -129,7 +130,7 @@ namespace GameServer
             Player p = s.Player;
             if (p == null)
             {
-                if (!Silent.Contains(comm) && !comm.StartsWith("serverConfig_")) s.Reply(Fail(comm, "No player found"));
+                if (!NeedsNoAnswer(comm)) s.Reply(Fail(comm, "No player found"));
                 return;
             }
             p.Session = s;
@@ -324,7 +325,7 @@ namespace GameServer
             return L(Data["assets"].Cast<JsonData>().Where(a => !unseen || !p.ViewedAssets.Contains(Int(a, "id")))
                 .Select(a => O("id", Int(a, "id"), "file", Str(a, "file"), "objectName", Str(a, "objectName"), "version", Int(a, "version"), "isForce", Str(a, "isForce", "false"))));
         }
-        static JsonData Find(string listKey, int id) { foreach (JsonData x in Data[listKey]) if (Int(x, "id") == id) return x; return null; }
+        public static JsonData Find(string listKey, int id) { foreach (JsonData x in Data[listKey]) if (Int(x, "id") == id) return x; return null; }
 
         static void BuyAvatar(Player p, JsonData j)
         {

@@ -1,7 +1,7 @@
 // Stand-in for Google Play Games plugin 0.10.x (GooglePlayGames, GooglePlayGames.BasicApi; no Play
-// services here). Sign-in succeeds only for the device account that DeviceAccount names (the
-// GPG_ACCOUNT environment variable unless set in code): an e-mail, or a player id. With no account
-// it fails as a cancelled sign-in. The callback is made synchronously on the calling thread.
+// services here). Sign-in succeeds only for the device account that the GPG_ACCOUNT environment
+// variable names: an e-mail, or a player id. With no account it fails as a cancelled sign-in.
+// The callback is made synchronously on the calling thread.
 // Activate makes it Social.Active, so Social.localUser shows the signed-in player.
 using System;
 using GooglePlayGames.BasicApi;
@@ -30,18 +30,12 @@ namespace GooglePlayGames
 {
     public class PlayGamesPlatform : ISocialPlatform
     {
-        static string deviceAccount;
-        static bool deviceAccountSet;
         static PlayGamesClientConfiguration configuration = new PlayGamesClientConfiguration();
         static readonly PlayGamesPlatform instance = new PlayGamesPlatform();
 
-        /// <summary>The Google account signed in on this device: an e-mail or a player id; null or empty for none.
-        /// Defaults to the GPG_ACCOUNT environment variable.</summary>
-        public static string DeviceAccount
-        {
-            get { return deviceAccountSet ? deviceAccount : Environment.GetEnvironmentVariable("GPG_ACCOUNT"); }
-            set { deviceAccount = value; deviceAccountSet = true; }
-        }
+        /// <summary>The Google account signed in on this device (the GPG_ACCOUNT environment variable): an
+        /// e-mail or a player id; null or empty for none.</summary>
+        static string DeviceAccount { get { return Environment.GetEnvironmentVariable("GPG_ACCOUNT"); } }
 
         public static bool DebugLogEnabled { get; set; }
         public static PlayGamesPlatform Instance { get { return instance; } }

@@ -1,5 +1,5 @@
 // Stand-in for Google Play In-App Review (Google.Play.Review, Google.Play.Common; no Play Store here).
-// Requesting a review flow succeeds at once; launching it records the request (ReviewManager.LaunchCount)
+// Requesting a review flow succeeds at once; launching it logs the request
 // and completes at once. A PlayReviewInfo launches only once.
 using UnityEngine;
 
@@ -28,9 +28,6 @@ namespace Google.Play.Review
 
     public class ReviewManager
     {
-        /// <summary>How many review flows were launched in this process.</summary>
-        public static int LaunchCount { get; private set; }
-
         public PlayAsyncOperation<PlayReviewInfo, ReviewErrorCode> RequestReviewFlow()
         {
             return new PlayAsyncOperation<PlayReviewInfo, ReviewErrorCode>(new PlayReviewInfo(), ReviewErrorCode.NoError);
@@ -41,7 +38,6 @@ namespace Google.Play.Review
             if (reviewInfo == null || reviewInfo.launched)
                 return new PlayAsyncOperation<VoidResult, ReviewErrorCode>(null, ReviewErrorCode.ErrorLaunchingFlow);
             reviewInfo.launched = true;
-            LaunchCount++;
             Debug.Log("In-app review flow launched");
             return new PlayAsyncOperation<VoidResult, ReviewErrorCode>(new VoidResult(), ReviewErrorCode.NoError);
         }

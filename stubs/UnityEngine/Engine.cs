@@ -20,7 +20,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
         internal static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
         static readonly List<KeyValuePair<int, AsyncOperation>> pendingLoads = new List<KeyValuePair<int, AsyncOperation>>();
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         internal static int activeScene = -1;
         internal static int suspend;            // >0 while a scene builder or Instantiate fills objects: no messages yet
         internal static Phase phase;
@@ -61,7 +61,7 @@ namespace UnityEngine
         // ---- messages ----
         internal static MethodInfo FindMethod(Type t, string name, int argc)
         {
-            string key = t.AssemblyQualifiedName + ":" + name + ":" + argc;
+            var key = (t, name, argc);
             lock (methods)
             {
                 if (methods.TryGetValue(key, out var found)) return found;
@@ -409,7 +409,8 @@ namespace UnityEngine
         }
 
         // ---- [RuntimeInitializeOnLoadMethod] ----
-        internal static void RunRuntimeInit(bool beforeScene)
+        // Runs the methods due before the first scene loads, in their order; returns those due after it.
+        internal static List<MethodInfo> RunRuntimeInit()
         {
             var engine = typeof(Object).Assembly;
             string engineName = engine.GetName().Name;
@@ -419,6 +420,7 @@ namespace UnityEngine
             var entry = Assembly.GetEntryAssembly();
             if (entry != null) queue.Enqueue(entry);
             var found = new List<KeyValuePair<int, MethodInfo>>();
+            var after = new List<MethodInfo>();
             while (queue.Count > 0)
             {
                 var a = queue.Dequeue();
@@ -444,12 +446,14 @@ namespace UnityEngine
                         bool before = lt != RuntimeInitializeLoadType.AfterSceneLoad;
                         int order = lt == RuntimeInitializeLoadType.SubsystemRegistration ? 0 : lt == RuntimeInitializeLoadType.AfterAssembliesLoaded ? 1
                             : lt == RuntimeInitializeLoadType.BeforeSplashScreen ? 2 : 3;
-                        if (before == beforeScene) found.Add(new KeyValuePair<int, MethodInfo>(order, m));
+                        if (before) found.Add(new KeyValuePair<int, MethodInfo>(order, m));
+                        else after.Add(m);
                     }
                 }
             }
             found.Sort((x, y) => x.Key.CompareTo(y.Key));
             foreach (var f in found) Run(f.Value, null, null);
+            return after;
         }
 
         // ---- teardown ----

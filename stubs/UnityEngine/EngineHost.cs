@@ -50,9 +50,9 @@ namespace UnityEngine
             CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
             Engine.started = true;
             Engine.mainThread = Thread.CurrentThread.ManagedThreadId;
-            Engine.RunRuntimeInit(true);
+            var afterScene = Engine.RunRuntimeInit();
             Engine.LoadNow(index, false);
-            Engine.RunRuntimeInit(false);
+            foreach (var m in afterScene) Engine.Run(m, null, null);
         }
 
         // One frame: clocks (Time.time += delta * timeScale, not capped; FixedUpdate steps are capped by

@@ -14,10 +14,6 @@ namespace UnityEngine.Events
         internal readonly List<Delegate> listeners = new List<Delegate>();
         public void RemoveAllListeners() { listeners.Clear(); }
         public int ListenerCount { get { return listeners.Count; } }
-        protected void InvokeAll(params object[] args)
-        {
-            foreach (var d in listeners.ToArray()) d.DynamicInvoke(args);
-        }
     }
 
     // Invoke calls the listeners in order; a listener's exception propagates to the caller (as Unity does).

@@ -213,15 +213,24 @@ namespace UnityEngine
         // Instantiate's field copy: Unity-serialized fields of game classes; every field of the stand-ins' own
         // classes except the engine's bookkeeping. References inside the cloned tree point to the clones.
         static readonly HashSet<string> engineFields = new HashSet<string> { "go", "destroyed", "id", "enableCalled", "awoken", "started", "startQueued", "parentTr", "children" };
+        static readonly Dictionary<Type, List<FieldInfo>> copied = new Dictionary<Type, List<FieldInfo>>();
         internal static void CopyFields(Component src, Object dst, Dictionary<Object, Object> map)
         {
-            var engine = typeof(Object).Assembly;
-            for (var k = src.GetType(); k != null && k != typeof(Object); k = k.BaseType)
-                foreach (var f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    bool copy = k.Assembly == engine ? !engineFields.Contains(f.Name) && !f.IsInitOnly : IsSerialized(f);
-                    if (copy) f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
-                }
+            foreach (var f in CopiedFields(src.GetType())) f.SetValue(dst, CopyValue(f.GetValue(src), map, 0));
+        }
+
+        static List<FieldInfo> CopiedFields(Type t)
+        {
+            lock (copied)
+            {
+                if (copied.TryGetValue(t, out var list)) return list;
+                var engine = typeof(Object).Assembly;
+                list = new List<FieldInfo>();
+                for (var k = t; k != null && k != typeof(Object); k = k.BaseType)
+                    foreach (var f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (k.Assembly == engine ? !engineFields.Contains(f.Name) && !f.IsInitOnly : IsSerialized(f)) list.Add(f);
+                return copied[t] = list;
+            }
         }
 
         static object CopyValue(object v, Dictionary<Object, Object> map, int depth)

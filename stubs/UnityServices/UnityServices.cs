@@ -1,14 +1,12 @@
 // Stand-in for Unity Gaming Services core (Unity.Services.Core; no services here): initialization
 // completes at once.
-using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace Unity.Services.Core
 {
     public class InitializationOptions
     {
-        internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        public InitializationOptions SetOption(string key, object value) { values[key] = value; return this; }
+        public InitializationOptions SetOption(string key, object value) { return this; }
     }
 
     public static class UnityServices
