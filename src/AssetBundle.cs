@@ -195,7 +195,7 @@ public class AssetBundle : MonoBehaviour
                     if (!DynamicRoomsData.ContainsKey(roomId))
                     {
                         DynamicRoomsData.Add(roomId, new DynamicRoomDataModel(url, version));
-                        DynamicRoomsCoroutines.Add(roomId, null);
+                        if (!DynamicRoomsCoroutines.ContainsKey(roomId)) DynamicRoomsCoroutines.Add(roomId, null);
                     }
                     PrepareMainMenu prepareMainMenu = GameObject.FindGameObjectWithTag("MainMenuInfo").GetComponent<PrepareMainMenu>();
                     
@@ -579,9 +579,9 @@ public class AssetBundle : MonoBehaviour
 
     public void GetRoomAssetBundle(int index,int roomId, string roomName, string prize, string entryFee, string locked, string unlockLevel, string englishName, int remainedTime, bool isTemporary,string url,bool show, uint version = 0)
     {DebugPrint.print("RequestPlayRandom GetRoomAssetBundle before roomCoroutine == null ");
-        // The entry is null both for rooms seeded in Awake and for rooms never loaded in this
+        // The entry is null for rooms seeded in Awake and missing for rooms never loaded in this
         // instance.
-        if (DynamicRoomsCoroutines[roomId] == null)
+        if (!DynamicRoomsCoroutines.ContainsKey(roomId) || DynamicRoomsCoroutines[roomId] == null)
         {
         DebugPrint.print("RequestPlayRandom GetRoomAssetBundle after roomCoroutine == null ");
             startLoadRoomDataCoroutine(index, roomId, roomName, prize, entryFee, locked, unlockLevel, englishName, remainedTime, isTemporary, url, show, version);
