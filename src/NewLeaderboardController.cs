@@ -1355,6 +1355,11 @@ public class NewLeaderboardController : MonoBehaviour
             SarasariTabLockGameObject.GetComponentInChildren<RTLTextMeshPro>().text =
                 jsonData["board"]["boardDetails"]["generalUnlockLevel"].ToString();
         }
+        else
+        {
+            sarasariTabLocked = false;
+            SarasariTabLockGameObject.SetActive(false);
+        }
 
         if (!stateUnlocked)
         {
@@ -1369,6 +1374,11 @@ public class NewLeaderboardController : MonoBehaviour
             OstaniTabLockGameObject.SetActive(true);
             OstaniTabLockGameObject.GetComponentInChildren<RTLTextMeshPro>().text =
                 jsonData["board"]["boardDetails"]["stateUnlockLevel"].ToString();
+        }
+        else
+        {
+            ostaniTabLocked = false;
+            OstaniTabLockGameObject.SetActive(false);
         }
 
         // With every board locked the leaderboard button only opens the not-available popup.
