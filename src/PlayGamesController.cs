@@ -129,6 +129,7 @@ public class PlayGamesController : MonoBehaviour
         // after the text is set, so it matches the final string.
         claimRewardPopupDescriptionText.text = LocalizationSystem.instance.GetLocalizedText("register_gpg_success_reward_1") + reward + LocalizationSystem.instance.GetLocalizedText("register_gpg_success_reward_2");
         LocalizationSystem.instance.SetLocalizedFont(claimRewardPopupDescriptionText, null, false, false);
+        claimRewardButton.onClick.RemoveAllListeners();
         claimRewardButton.onClick.AddListener(() => claimRewardCoinPopupGameObject.SetActive(false));
         // Closing the reward popup asks the server for the profile again, so the new balance is
         // shown.
@@ -150,6 +151,7 @@ public class PlayGamesController : MonoBehaviour
     public void ShowClaimNoCoinRewardPopup()
     {
         claimRewardNoCoinPopupGameObject.SetActive(true);
+        claimRewardNoCoinButton.onClick.RemoveAllListeners();
         claimRewardNoCoinButton.onClick.AddListener(() => claimRewardNoCoinPopupGameObject.SetActive(false));
 
         // Same rule as the coin reward popup: the welcome and tutorial handlers are added only if
