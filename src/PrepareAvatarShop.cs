@@ -28,7 +28,7 @@ public class PrepareAvatarShop : MonoBehaviour
             _avatarShopItemsTransforms = new Transform[avatarShopItemsLength];
         }
         
-        for (int i = 1; i < ids.Length; i++)
+        for (int i = 0; i < ids.Length; i++)
         {
             // Only the first file name and version seen for an id are kept; later calls never
             // overwrite them.
@@ -50,6 +50,7 @@ public class PrepareAvatarShop : MonoBehaviour
 
             if (enabled[i].ToLower().Equals("true"))
             {
+                _avatarShopItemsTransforms[i].gameObject.SetActive(true);
                 // int.Parse throws if an id is not numeric. Id 0 gets no downloads and keeps the
                 // images already on the item.
                 if (int.Parse(ids[i]) != 0)
