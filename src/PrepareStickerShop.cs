@@ -233,6 +233,8 @@ public class PrepareStickerShop : MonoBehaviour
                 {
                     alreadyBoughtTransform[i].gameObject.SetActive(false);
 
+                    buyButtonPermanent.gameObject.SetActive(true);
+
                     buyButtonPermanent.onClick.RemoveAllListeners();
 
                     double oneTimePriceNumber = double.Parse(oneTimePrice[i]);
