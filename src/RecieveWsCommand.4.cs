@@ -742,11 +742,12 @@ public partial class RecieveWsCommand : MonoBehaviour
                 }
 
                 string lastOfferCurrentIsEnabled = "false";
-                DebugPrint.print("last offer  :: " +
-                                 jsonData["specialOffer"]["lastOffer"].ToString().ToLower().Equals("null"));
+                DebugPrint.print("last offer  :: " + (jsonData["specialOffer"]["lastOffer"] == null ||
+                                 jsonData["specialOffer"]["lastOffer"].ToString().ToLower().Equals("null")));
                 // Without a lastOffer, the stored offer's name is used to look up its state. With
                 // no stored offer either, the state stays "false".
-                if (!jsonData["specialOffer"]["lastOffer"].ToString().ToLower().Equals("null"))
+                if (jsonData["specialOffer"]["lastOffer"] != null &&
+                    !jsonData["specialOffer"]["lastOffer"].ToString().ToLower().Equals("null"))
                 {
                     lastOfferCurrentIsEnabled = jsonData["specialOffer"]["offersStates"][
                         jsonData["specialOffer"]["lastOffer"]["currentOfferName"].ToString()].ToString().ToLower();
