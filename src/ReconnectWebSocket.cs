@@ -85,7 +85,7 @@ public class ReconnectWebSocket : MonoBehaviour
     {
         DebugPrint.print("EnableLoadingWithDelay waitingCoroutine " + waitingCoroutine);
         // Keeps at most one delay coroutine running.
-        if (waitingCoroutine == null)
+        if (waitingCoroutine == null && !reconnected)
         {
             DebugPrint.print("EnableLoadingWithDelay waitingCoroutine  NULL");
             waitingCoroutine = StartCoroutine(EnableLoadingWithDelayCoroutine());
