@@ -365,9 +365,9 @@ public class TamashaeeVideoAdController : MonoBehaviour
         }
 
         DebugPrint.print("InitStepByStepVideoAdPopupUI watchRemainedTimer watch:" + watchRemainedTimer + " reset:" + ResetRemainedTimer);
-        // This state switch only happens once a taskbar coroutine has ever been started. On the
-        // first entry into Watch, nothing is stopped.
-        if (taskbarCoroutine != null && timerState != TimerState.Watch)
+        // Switching into the Watch state stops any watch or reset coroutine first, including on
+        // the first entry into Watch.
+        if (timerState != TimerState.Watch)
         {
             timerState = TimerState.Watch;
             StopRunningTamashaeeTimers();
@@ -490,7 +490,7 @@ public class TamashaeeVideoAdController : MonoBehaviour
             timeMinutes = time / 60 - (timeHours * 60) - (timeDays * 24 * 60);
             timeSeconds = time - (timeMinutes * 60) - (timeHours * 60 * 60) - (timeDays * 24 * 60 * 60);
 
-            timerTextStr = GetTimerText(timeDays, timeHours, timeMinutes, timeSeconds, fromResetPopup, false);
+            timerTextStr = GetTimerText(timeDays, timeHours, timeMinutes, timeSeconds, fromResetPopup, true);
 
             // While the target text is inactive the countdown keeps running, but its text is not
             // updated.
