@@ -827,6 +827,7 @@ public class Tutorial : MonoBehaviour
             _doneButtonSliderGameObject.SetActive(false);
 
             _4moveMohreh4GameObject.SetActive(false);
+            _acceptMovesGameObject.SetActive(true);
 
             _tutorialSection = _tutorialSection + 1;
         }

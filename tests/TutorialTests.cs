@@ -27,7 +27,7 @@ public class TutorialTests
             "until 20 coinNumberText: 1000", "texts", "press WelcomeCanvas/StartButton", "until 15 LoadingVideoController.EndReached", "wait 0.5",
             "press _rollDiceGameObject", "auto", "press _rollDiceGameObject", "press _moveMohrehGameObject",
             "auto", "press _moveSecondMohrehGameObject", "auto", "press _acceptMovesGameObject", "auto", "board",
-            "until 10 PlayTutorial EventTurnStart", "wait 0.5", "auto", "press _4moveMohreh1GameObject", "auto", "auto", "auto", "auto", "board",
+            "until 10 PlayTutorial EventTurnStart", "wait 0.5", "auto", "press _4moveMohreh1GameObject", "auto", "auto", "auto", "auto", "press _acceptMovesGameObject", "board",
             "call StartGame PrepareStartGame LeaveMatchButtonListener", "until 10 You left the match",
             "press BackToMenuGameObject", "until 15 coinNumberText: 1000", "press WelcomeCanvas/StartButton");
         Game.AssertReached(first);
@@ -35,6 +35,8 @@ public class TutorialTests
         Assert.Contains(Hidden("_rollDiceGameObject"), first);
         foreach (var hint in new[] { "_moveMohrehGameObject", "_moveSecondMohrehGameObject", "_acceptMovesGameObject", "_4moveMohreh1GameObject" })
             Assert.Contains(Shown(hint), first);
+        // The done prompt shows after each of the two turns.
+        Assert.Equal(2, Regex.Matches(first, Regex.Escape(Shown("_acceptMovesGameObject"))).Count);
         // Turn 1 (5-2): (14) takes the 2, (12) the 5; turn 2 (2-2): (13) twice, (14), (11).
         Assert.Contains("auto: tap 15\n> press _moveSecondMohrehGameObject\n> auto\nauto: tap 13", first);
         Assert.Contains("16:w8,w9,w10,w13 18:w7,w11,w12,w14 20:w15", first);
