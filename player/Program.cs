@@ -18,7 +18,7 @@ public static class Program
             else if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
             else if (args[i] == "--quiet") EngineHost.LogToConsole = false;
             else if (args[i] == "--installed" && i + 1 < args.Length) EngineHost.InstalledApps.UnionWith(args[++i].Split(','));
-            else { Console.Error.WriteLine("usage: Player [--market CafeBazaar|GooglePlay|Myket|itunes] [--data DIR] [--installed PKG,PKG] [--quiet]\n" + Commands.Help); return 2; }
+            else { Console.Error.WriteLine("usage: Player [--market CafeBazaar|GooglePlay|Myket|itunes|GlobalGooglePlay|NoBazaar|noBazaarGoogle] [--data DIR] [--installed PKG,PKG] [--quiet]\n" + Commands.Help); return 2; }
         }
         if (string.IsNullOrEmpty(data))
         {

@@ -1056,6 +1056,21 @@ public class WebSocketTest : MonoBehaviour
                     {
                         CurrentMarketName = MyketMarketName;
                     }
+
+                    if (MarketName == MarketNameEnum.GlobalGooglePlay)
+                    {
+                        CurrentMarketName = GlobalGooglePlayMarketName;
+                    }
+
+                    if (MarketName == MarketNameEnum.NoBazaar)
+                    {
+                        CurrentMarketName = NoBazaarMarketName;
+                    }
+
+                    if (MarketName == MarketNameEnum.noBazaarGoogle)
+                    {
+                        CurrentMarketName = NoBazaarGoogleMarketName;
+                    }
                 }
             }
         }

@@ -127,6 +127,9 @@ public class MenuTests
         string farsi = Game.Play(Game.NewData(), Loaded, "texts", "call userNameText RTLTextMeshPro get_font");
         Game.AssertReached(english);
         Game.AssertReached(farsi);
+        // A build for GlobalGooglePlay or NoBazaar starts in its own market's language.
+        Assert.Contains("xpNumberText: 0 XP ", Game.PlayIn("GlobalGooglePlay", Game.NewData(), Loaded, "texts"));
+        Assert.Contains("xpNumberText: 0 امتیاز ", Game.PlayIn("NoBazaar", Game.NewData(), Loaded, "texts"));
         Assert.Contains("xpNumberText: 0 XP ", english);
         Assert.Contains("Room0/EnterCoinImage/Text: Entry : 50", english);
         Assert.Contains("Regular En SDF (TMPro.TMP_FontAsset)", english);
