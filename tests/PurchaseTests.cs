@@ -31,7 +31,9 @@ public class PurchaseTests
             game = context.LoadFromAssemblyName(new AssemblyName("Backgammon"));
         Type host = stubs.GetType("UnityEngine.EngineHost"), cmds = player.GetType("Commands");
         Func<Type, string, object[], object> call = (t, m, a) => t.GetMethod(m).Invoke(null, a);
-        var output = new StringWriter();
+        // Tests run in parallel and may write to the console too, so the log goes through a synchronized writer.
+        var text = new StringWriter();
+        var output = TextWriter.Synchronized(text);
         var console = Console.Out;
         Console.SetOut(output);
         try
@@ -57,7 +59,7 @@ public class PurchaseTests
             call(cmds, "Run", new object[] { "quit" });
         }
         finally { Console.SetOut(console); }
-        return output.ToString();
+        lock (output) return text.ToString();
     }
 
     const string Buy = "press brandNewShopItems (5)/BuyButton";   // the last slot: ShopCoinPack1, 1000 coins
