@@ -73,6 +73,6 @@ namespace TapsellSDK
 
 namespace Tapsell
 {
-    // Imported by src (RecieveWsCommand.4) but nothing from it is used.
+    // Imported by src (RecieveWsCommand.Profile) but nothing from it is used.
     internal class __Anchor_Tapsell { }
 }
