@@ -261,11 +261,11 @@ public class AssetBundle : MonoBehaviour
     {
         if (roomAssetBundeDictionary != null)
         {
-            foreach (var key in roomAssetBundeDictionary)
+            foreach (var entry in roomAssetBundeDictionary)
             {
-                if (key.Value != null)
+                if (entry.Value != null)
                 {
-                    key.Value.Unload(false);
+                    entry.Value.Unload(false);
                 }
             }
         }

@@ -93,41 +93,41 @@ public class CasualMove : MonoBehaviour {
 			// decides which die is spent.
 			for (int i = 0; i < InGameRules.DicesInfo.Count; i++)
 			{
-				int maxDiceNumber = InGameRules.DicesInfo[i].DiceNumber;
-				DebugPrint.print("i " + i + " maxDiceNumber " + maxDiceNumber);
+				int diceNumber = InGameRules.DicesInfo[i].DiceNumber;
+				DebugPrint.print("i " + i + " diceNumber " + diceNumber);
 
 				if (InGameRules.DicesInfo[i].DiceUsed == false)
 				{
 
-					int steps;
+					int endSegmentId;
 				
 					if (startSegmentId != 24)
 					{
-						// steps is the target segment id: segment 5 with a die of 4 targets 9.
-						steps = startSegmentId + maxDiceNumber;
+						// endSegmentId is the target segment id: segment 5 with a die of 4 targets 9.
+						endSegmentId = startSegmentId + diceNumber;
 					
 					}
 					else
 					{
 						// From the bar a die enters at die - 1: a 3 targets segment 2.
-						steps = maxDiceNumber - 1;
+						endSegmentId = diceNumber - 1;
 
 					}
 
 					// Any target past 23 becomes 25, the bear-off target. 24 is never a target
 					// because it is the bar.
-					if (steps > 23)
+					if (endSegmentId > 23)
 					{
-						steps = 25;
+						endSegmentId = 25;
 					}
-					if (steps != -1 && steps != 24 && startSegmentId != steps)
+					if (endSegmentId != -1 && endSegmentId != 24 && startSegmentId != endSegmentId)
 					{
-						DebugPrint.print("CanMohrehMove " + startSegmentId.ToString() + " " + steps.ToString());
+						DebugPrint.print("CanMohrehMove " + startSegmentId.ToString() + " " + endSegmentId.ToString());
 						// Pushed before the check and removed on failure, so undoActionList keeps
 						// only moves actually made. Its MohrehId is filled in after the move.
-						inGameRules.undoActionList.Add (new UndoModel (startSegmentId, steps, false));
+						inGameRules.undoActionList.Add (new UndoModel (startSegmentId, endSegmentId, false));
 
-						if (prepareStartGame.CanMohrehMove(startSegmentId, steps, false) && inGameRules.HasRemainingMoves())
+						if (prepareStartGame.CanMohrehMove(startSegmentId, endSegmentId, false) && inGameRules.HasRemainingMoves())
 						{
 							DebugPrint.print("parent name "+prepareStartGame.mohrehList[mohrehId].transform.parent.name);
 							// SetAsLastSibling draws the piece above its siblings; this is skipped
@@ -176,7 +176,7 @@ public class CasualMove : MonoBehaviour {
 							inGameRules.undoActionList [inGameRules.undoActionList.Count - 1].MohrehId = moveInstance.Id;
 
 							prepareStartGame.PlayMoveMohrehSoundEffect();
-							prepareStartGame.MoveMohreh (moveInstance, startSegmentId, steps, false, false);
+							prepareStartGame.MoveMohreh (moveInstance, startSegmentId, endSegmentId, false, false);
 
 							// Which pieces are touchable is recomputed for this side after every
 							// move.
@@ -198,15 +198,15 @@ public class CasualMove : MonoBehaviour {
 
 							if (startSegmentId == 24)
 							{
-								DebugPrint.print("steps == "+steps);
+								DebugPrint.print("endSegmentId == "+endSegmentId);
 
 								// The slot index is moves already made (movesCount -
 								// remainedMoves), so this must be written before
 								// ReduceRemainedMoves. Piece ids are stored 1-based; a bar entry
 								// records its target + 1, so a die of 3 records 3.
-								inGameRules.pieceMoveModelArray[inGameRules.movesCount - inGameRules.remainedMoves] = new PieceMoveModel (mohrehId + 1, steps + 1);
+								inGameRules.pieceMoveModelArray[inGameRules.movesCount - inGameRules.remainedMoves] = new PieceMoveModel (mohrehId + 1, endSegmentId + 1);
 							}
-							else if (steps == 25)
+							else if (endSegmentId == 25)
 							{
 								DebugPrint.print("prepareStartGame.GreatDiceNumber : "+ prepareStartGame.GreatDiceNumber);
 
@@ -220,12 +220,12 @@ public class CasualMove : MonoBehaviour {
 								{
 									// Bearing off otherwise records 25 - start - 1: from 20 that
 									// gives 4.
-									inGameRules.pieceMoveModelArray[inGameRules.movesCount - inGameRules.remainedMoves] = new PieceMoveModel(mohrehId + 1, steps - startSegmentId - 1);
+									inGameRules.pieceMoveModelArray[inGameRules.movesCount - inGameRules.remainedMoves] = new PieceMoveModel(mohrehId + 1, endSegmentId - startSegmentId - 1);
 								}
 							}
 							else
 							{
-								inGameRules.pieceMoveModelArray[inGameRules.movesCount - inGameRules.remainedMoves] = new PieceMoveModel(mohrehId + 1, steps - startSegmentId);
+								inGameRules.pieceMoveModelArray[inGameRules.movesCount - inGameRules.remainedMoves] = new PieceMoveModel(mohrehId + 1, endSegmentId - startSegmentId);
 							}
 
 							inGameRules.ReduceRemainedMoves();
@@ -280,32 +280,32 @@ public class CasualMove : MonoBehaviour {
 				if (prepareStartGame.mohrehList [mohrehId].GetComponent<MoveAndTouch>().enabled)
 				{
 					int startSegmentId = boardSegments.GetPointBoardSegmentsId ((Vector2) prepareStartGame.mohrehList [mohrehId].transform.localPosition);
-					int maxDiceNumber = -1;
-					int steps = -1;
+					int diceNumber = -1;
+					int endSegmentId = -1;
 
 					for (int i = 0; i < InGameRules.DicesInfo.Count; i ++)
 					{
-						maxDiceNumber = InGameRules.DicesInfo [i].DiceNumber;
+						diceNumber = InGameRules.DicesInfo [i].DiceNumber;
 
 						if (InGameRules.DicesInfo [i].DiceUsed == false)
 						{	
 							if (startSegmentId != 24)
 							{							
-								steps = startSegmentId + maxDiceNumber;
+								endSegmentId = startSegmentId + diceNumber;
 							}
 							else
 							{							
-								steps = maxDiceNumber - 1;
+								endSegmentId = diceNumber - 1;
 							}
 
-							if (steps > 23)
+							if (endSegmentId > 23)
 							{
-								steps = 25;
+								endSegmentId = 25;
 							}
 
-							if (steps != -1 && steps != 24 && startSegmentId != steps)
+							if (endSegmentId != -1 && endSegmentId != 24 && startSegmentId != endSegmentId)
 							{
-								if (prepareStartGame.CanMohrehMove(startSegmentId, steps, true) && inGameRules.HasRemainingMoves())
+								if (prepareStartGame.CanMohrehMove(startSegmentId, endSegmentId, true) && inGameRules.HasRemainingMoves())
 								{
 									prepareStartGame.hintCircleImages [startSegmentId].SetActive (true);
 									DebugPrint.print ("CorrectHintCircles true");
@@ -329,33 +329,33 @@ public class CasualMove : MonoBehaviour {
 				if (prepareStartGame.mohrehList [mohrehId].GetComponent<MoveAndTouch>().enabled)
 				{
 					int startSegmentId = boardSegments.GetPointBoardSegmentsId ((Vector2) prepareStartGame.mohrehList [mohrehId].transform.localPosition);
-					int maxDiceNumber = -1;
-					int steps = -1;
+					int diceNumber = -1;
+					int endSegmentId = -1;
 		
 					for (int i = 0; i < InGameRules.DicesInfo.Count; i ++)
 					{
-						maxDiceNumber = InGameRules.DicesInfo [i].DiceNumber;
+						diceNumber = InGameRules.DicesInfo [i].DiceNumber;
 
 						if (InGameRules.DicesInfo [i].DiceUsed == false)
 						{
 							if (startSegmentId != 24)
 							{
-								steps = startSegmentId + maxDiceNumber;
+								endSegmentId = startSegmentId + diceNumber;
 							}				
 							else
 							{
-								steps = maxDiceNumber - 1;
+								endSegmentId = diceNumber - 1;
 							}
 
 
-							if (steps > 23)
+							if (endSegmentId > 23)
 							{
-								steps = 25;
+								endSegmentId = 25;
 							}
 
-							if (steps != -1 && steps != 24 && startSegmentId != steps)
+							if (endSegmentId != -1 && endSegmentId != 24 && startSegmentId != endSegmentId)
 							{
-								if (prepareStartGame.CanMohrehMove(startSegmentId, steps, true) && inGameRules.HasRemainingMoves())
+								if (prepareStartGame.CanMohrehMove(startSegmentId, endSegmentId, true) && inGameRules.HasRemainingMoves())
 								{
 							
 									DebugPrint.print ("mohrehId :: " + mohrehId);

@@ -28,9 +28,9 @@ public class ChangeScene : MonoBehaviour
         // fixed English text.
         if (!WebSocketTest.CurrentMarketName.Equals(WebSocketTest.ItunesMarketName))
         {
-            RTLTextMeshPro componentInChildren = LoadingGameObject.GetComponentInChildren<RTLTextMeshPro>();
-            componentInChildren.text = LocalizationSystem.instance.GetLocalizedText("loading_prepare");
-            LocalizationSystem.instance.SetLocalizedFont(componentInChildren, null, false, false);
+            RTLTextMeshPro loadingText = LoadingGameObject.GetComponentInChildren<RTLTextMeshPro>();
+            loadingText.text = LocalizationSystem.instance.GetLocalizedText("loading_prepare");
+            LocalizationSystem.instance.SetLocalizedFont(loadingText, null, false, false);
         }
         else
         {

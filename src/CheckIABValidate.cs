@@ -79,9 +79,9 @@ public class CheckIABValidate : MonoBehaviour
                     }
                 if (WebSocketTest.IsRelease)
                 {
-                    var eventt = new Dictionary<string, string> { };
-                    eventt.Add("value", GameObject.FindGameObjectWithTag("MainMenuInfo").GetComponent<PrepareMainMenu>().getCurrentCoinNumberSegment() + "");
-                    FlurrySDK.Flurry.LogEvent("coinValueBeforePay", eventt);
+                    var flurryParameters = new Dictionary<string, string> { };
+                    flurryParameters.Add("value", GameObject.FindGameObjectWithTag("MainMenuInfo").GetComponent<PrepareMainMenu>().getCurrentCoinNumberSegment() + "");
+                    FlurrySDK.Flurry.LogEvent("coinValueBeforePay", flurryParameters);
 
                 }
 
@@ -215,10 +215,10 @@ public class CheckIABValidate : MonoBehaviour
                         }
                     if (WebSocketTest.IsRelease)
                     {
-                        var eventt = new Dictionary<string, string> { };
-                        eventt.Add("value", coin + "");
-                        eventt.Add("currency", PrepareCoinShop.CurrencyCodeForAnalytics);
-                        FlurrySDK.Flurry.LogEvent("SourceCoin", eventt);
+                        var flurryParameters = new Dictionary<string, string> { };
+                        flurryParameters.Add("value", coin + "");
+                        flurryParameters.Add("currency", PrepareCoinShop.CurrencyCodeForAnalytics);
+                        FlurrySDK.Flurry.LogEvent("SourceCoin", flurryParameters);
                         Dictionary<string, object> eventProperties = new Dictionary<string, object>
             {
                 { "coin", coin + "" }
@@ -330,11 +330,11 @@ public class CheckIABValidate : MonoBehaviour
                             }
                         if (WebSocketTest.IsRelease)
                         {
-                            var eventt = new Dictionary<string, string> { };
-                            eventt.Add("product_name", _currentPurchase.productId);
-                            eventt.Add("coin_value", coin + "");
-                            eventt.Add("currentPrice", price);
-                            FlurrySDK.Flurry.LogEvent("offer_segment" + offerSegment + "_purchased", eventt);
+                            var flurryParameters = new Dictionary<string, string> { };
+                            flurryParameters.Add("product_name", _currentPurchase.productId);
+                            flurryParameters.Add("coin_value", coin + "");
+                            flurryParameters.Add("currentPrice", price);
+                            FlurrySDK.Flurry.LogEvent("offer_segment" + offerSegment + "_purchased", flurryParameters);
                         }
                         // Requires an object tagged SpecialOfferController in the active scene.
                         String place = GameObject.FindGameObjectWithTag("SpecialOfferController").GetComponent<SpecialOfferController>().GetActiveSpecialOfferPlaceForPurchase();
@@ -349,9 +349,9 @@ public class CheckIABValidate : MonoBehaviour
                             }
                         if (WebSocketTest.IsRelease)
                         {
-                            var eventt = new Dictionary<string, string> { };
-                            eventt.Add("place", place);
-                            FlurrySDK.Flurry.LogEvent("offer_PurchasedPlace", eventt);
+                            var flurryParameters = new Dictionary<string, string> { };
+                            flurryParameters.Add("place", place);
+                            FlurrySDK.Flurry.LogEvent("offer_PurchasedPlace", flurryParameters);
 
                         }
 
@@ -434,10 +434,10 @@ public class CheckIABValidate : MonoBehaviour
 
                         }
                         FlurrySDK.Flurry.LogEvent("allPacksPurchaseCount");
-                        var eventt = new Dictionary<string, string> { };
-                        eventt.Add("Day of week", DateTime.Now.DayOfWeek + "");
-                        eventt.Add("Hour", DateTime.Now.Hour + "");
-                        FlurrySDK.Flurry.LogEvent("purchaseDay", eventt);
+                        var flurryParameters = new Dictionary<string, string> { };
+                        flurryParameters.Add("Day of week", DateTime.Now.DayOfWeek + "");
+                        flurryParameters.Add("Hour", DateTime.Now.Hour + "");
+                        FlurrySDK.Flurry.LogEvent("purchaseDay", flurryParameters);
 
                     }
                 }

@@ -16,8 +16,8 @@ public class GPlayEnglishController : MonoBehaviour
     /// data is missing there.
     /// </summary>
     public static string GplayRestrictionMode = "null";
-    public static string FirstMoveGPlayString = "Low";
-    public static string SecondMoveGPlayString = "High";    
+    public static string LowRestrictionMode = "Low";
+    public static string HighRestrictionMode = "High";    
 
     [Header("MainScene resources")]
     [SerializeField] private GameObject UserProfileInfoGameObject;
@@ -180,11 +180,11 @@ public class GPlayEnglishController : MonoBehaviour
             }
             // The comparison is exact and case-sensitive against "Low" and "High"; the default
             // "null" matches neither.
-            if (GplayRestrictionMode.Equals(FirstMoveGPlayString))
+            if (GplayRestrictionMode.Equals(LowRestrictionMode))
             {
                 LowRestrictionGPlayAction();
             }
-            else if (GplayRestrictionMode.Equals(SecondMoveGPlayString))
+            else if (GplayRestrictionMode.Equals(HighRestrictionMode))
             {
                 HighRestrictionGPlayAction();
             }

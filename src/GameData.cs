@@ -39,15 +39,15 @@ public class GameData : MonoBehaviour
     public static void Save(BackgammonData backgammonData) {
         BinaryFormatter bf = new BinaryFormatter();
         
-        FileStream file1 = File.Create(Application.persistentDataPath + "/playerInfo.dat");
+        FileStream file = File.Create(Application.persistentDataPath + "/playerInfo.dat");
         _playerData = backgammonData;
         try {
-            bf.Serialize(file1, backgammonData);
+            bf.Serialize(file, backgammonData);
         } catch ( SerializationException e ) {
             Console.WriteLine("Failed to serialize. Reason: " + e.Message);
             throw;
         } finally {
-            file1.Close();
+            file.Close();
         }
     }
 

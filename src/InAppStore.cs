@@ -196,12 +196,12 @@ public class InAppStore : MonoBehaviour, IBillingListener
         // The product name is taken from between the angle brackets, for example
         // "x<ShopCoinPack1>y" gives "ShopCoinPack1". If either bracket is missing, IndexOf returns
         // -1 and Substring can throw.
-        int index_1 = result.IndexOf('<');
-        int index_2 = result.IndexOf('>');
-        string product_name = result.Substring(index_1 + 1, (index_2 - index_1) - 1);
-        if (product_name.Length > 0)
+        int openBracketIndex = result.IndexOf('<');
+        int closeBracketIndex = result.IndexOf('>');
+        string productName = result.Substring(openBracketIndex + 1, (closeBracketIndex - openBracketIndex) - 1);
+        if (productName.Length > 0)
         {
-            DebugPrint.print("pulaki back in unity product name : " + product_name);
+            DebugPrint.print("pulaki back in unity product name : " + productName);
             if (WebSocketTest.IsRelease)
             {
                 GameAnalyticsSDK.GameAnalytics.NewErrorEvent(GameAnalyticsSDK.GAErrorSeverity.Warning, "BazaarIabErrorCallBack " + result);
@@ -293,10 +293,10 @@ public class InAppStore : MonoBehaviour, IBillingListener
     public bool CheckAppInstallation(string bundleId)
     {
         bool isAppInstalled = false;
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject ca =
-            up.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity =
+            unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
         try
         {
 

@@ -501,22 +501,22 @@ public class InGameRules : MonoBehaviour
     }
 
     /// <summary>
-    /// Resets the dice state for a new client roll. diceId1 and diceId2 are face values starting at
+    /// Resets the dice state for a new client roll. diceNumber1 and diceNumber2 are face values starting at
     /// 1, so each picks the preset pose at index value - 1 in its list. A roll of 5 and 3 gives
     /// DicesInfo [5, 3]. A roll of 4 and 4 gives four entries of 4, one for each move a double
     /// allows.
     /// </summary>
-    public void StoreClientDiceValues(int diceId1, int diceId2, JsonData movesArray)
+    public void StoreClientDiceValues(int diceNumber1, int diceNumber2, JsonData movesArray)
     {
         DicesInfo.Clear();
 
-        clientDice1.transform.localPosition = clientDice1List[diceId1 - 1].transform.localPosition;
-        clientDice1.transform.localRotation = clientDice1List[diceId1 - 1].transform.localRotation;
-        clientDice1Number = diceId1;
+        clientDice1.transform.localPosition = clientDice1List[diceNumber1 - 1].transform.localPosition;
+        clientDice1.transform.localRotation = clientDice1List[diceNumber1 - 1].transform.localRotation;
+        clientDice1Number = diceNumber1;
 
-        clientDice2.transform.localPosition = clientDice2List[diceId2 - 1].transform.localPosition;
-        clientDice2.transform.localRotation = clientDice2List[diceId2 - 1].transform.localRotation;
-        clientDice2Number = diceId2;
+        clientDice2.transform.localPosition = clientDice2List[diceNumber2 - 1].transform.localPosition;
+        clientDice2.transform.localRotation = clientDice2List[diceNumber2 - 1].transform.localRotation;
+        clientDice2Number = diceNumber2;
 
         MovesArray = movesArray;
 
@@ -530,17 +530,17 @@ public class InGameRules : MonoBehaviour
             RemainedMovesList.Add(int.Parse(movesArray[i].ToString()));
         }
 
-        if (diceId1 == diceId2)
+        if (diceNumber1 == diceNumber2)
         {
-            DicesInfo.Add(new Dice(diceId1));
-            DicesInfo.Add(new Dice(diceId1));
-            DicesInfo.Add(new Dice(diceId2));
-            DicesInfo.Add(new Dice(diceId2));
+            DicesInfo.Add(new Dice(diceNumber1));
+            DicesInfo.Add(new Dice(diceNumber1));
+            DicesInfo.Add(new Dice(diceNumber2));
+            DicesInfo.Add(new Dice(diceNumber2));
         }
         else
         {
-            DicesInfo.Add(new Dice(diceId1));
-            DicesInfo.Add(new Dice(diceId2));
+            DicesInfo.Add(new Dice(diceNumber1));
+            DicesInfo.Add(new Dice(diceNumber2));
         }
         // Sorted from high to low, so index 0 is always the larger die. The index in DicesInfo
         // does not have to match clientDice1 or clientDice2.
@@ -662,13 +662,13 @@ public class InGameRules : MonoBehaviour
     /// <summary>
     /// Face values start at 1, so each value picks the preset pose at index value - 1.
     /// </summary>
-    public void StoreOpponentDiceValues(int diceId1, int diceId2)
+    public void StoreOpponentDiceValues(int diceNumber1, int diceNumber2)
     {
-        opponentDice1.transform.localPosition = opponentDice1List[diceId1 - 1].transform.localPosition;
-        opponentDice1.transform.localRotation = opponentDice1List[diceId1 - 1].transform.localRotation;
+        opponentDice1.transform.localPosition = opponentDice1List[diceNumber1 - 1].transform.localPosition;
+        opponentDice1.transform.localRotation = opponentDice1List[diceNumber1 - 1].transform.localRotation;
 
-        opponentDice2.transform.localPosition = opponentDice2List[diceId2 - 1].transform.localPosition;
-        opponentDice2.transform.localRotation = opponentDice2List[diceId2 - 1].transform.localRotation;
+        opponentDice2.transform.localPosition = opponentDice2List[diceNumber2 - 1].transform.localPosition;
+        opponentDice2.transform.localRotation = opponentDice2List[diceNumber2 - 1].transform.localRotation;
     }
 
     public void ShowClientDices()

@@ -55,31 +55,31 @@ public class MoveAndTouch : MonoBehaviour ,IBeginDragHandler,IDragHandler, IEndD
         // This applies the same width/height blend the CanvasScaler uses. With reference
         // 1920x1080, a 960x540 screen and match 0.5, the weight is 0.5, so a pointer at (960,540)
         // becomes (1920,1080) before the offsets.
-        float wegiht = Mathf.Lerp(widthR, heightR, canvasScaler.matchWidthOrHeight);
-        Vector2 res = vec / wegiht;
+        float weight = Mathf.Lerp(widthR, heightR, canvasScaler.matchWidthOrHeight);
+        Vector2 res = vec / weight;
         res.x = res.x - 400;
         float getWidth = Screen.width;
         float getHeight = Screen.height;
-        var value1 = Math.Round(getWidth / getHeight, 1);
-        var value2 = Math.Round(getWidth / getHeight, 2);
+        var aspectRatioOneDecimal = Math.Round(getWidth / getHeight, 1);
+        var aspectRatioTwoDecimals = Math.Round(getWidth / getHeight, 2);
         // The vertical offset depends on the aspect ratio rounded to one decimal, so 16:9 (1.78)
         // takes the 1.7 branch and 4:3 (1.33) the 1.3 branch.
-        if (value1 == 1.7) {
+        if (aspectRatioOneDecimal == 1.7) {
             res.y = res.y - 227f;
-        } else if (value1 == 1.6) {
+        } else if (aspectRatioOneDecimal == 1.6) {
             res.y = res.y - 250;
-        } else if (value1 == 1.5) {
+        } else if (aspectRatioOneDecimal == 1.5) {
             res.y = res.y - 270;
-        } else if (value1 <= 1.3) {
+        } else if (aspectRatioOneDecimal <= 1.3) {
             res.y = res.y - 300;
-        } else if (value2 == 2.06) {
+        } else if (aspectRatioTwoDecimals == 2.06) {
             res.y = res.y - 240;
             res.x = res.x - 45;
 
-        } else if (value1 == 2) {
+        } else if (aspectRatioOneDecimal == 2) {
             res.y = res.y - 230;
             res.x = res.x - 35;
-        } else if (value1 >= 2) {
+        } else if (aspectRatioOneDecimal >= 2) {
             res.y = res.y - 200;
         } else {
             res.y = res.y - 227;

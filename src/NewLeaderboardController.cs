@@ -1682,18 +1682,18 @@ public class NewLeaderboardController : MonoBehaviour
             }
 
             // Every league before the one flagged "current" gets its light turned off and the
-            // passed marker shown; from the current one on, flag stays true and later leagues are
+            // passed marker shown; from the current one on, reachedCurrentLeague stays true and later leagues are
             // left untouched. With current at index 2, indexes 0 and 1 are marked passed.
-            var flag = false;
+            var reachedCurrentLeague = false;
             for (int i = 0; i < jsonData["leagues"].Count; i++)
             {
                 if (jsonData["leagues"][i]["current"].ToString().ToLower().Equals("true"))
                 {
-                    flag = true;
+                    reachedCurrentLeague = true;
                     GhavaninLeagueCupLights[i].SetActive(true);
                 }
 
-                if (!flag)
+                if (!reachedCurrentLeague)
                 {
                     GhavaninLeagueCupLights[i].SetActive(false);
                     GhavaninLeaguePassed[i].SetActive(true);

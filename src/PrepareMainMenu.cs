@@ -1904,7 +1904,7 @@ public class PrepareMainMenu : MonoBehaviour
                             abtest[currentOffer + "_productName"].ToString().ToLower().Equals("undefined") ?
                             FirebaseRemoteConfig.GetValue(currentOffer + "_productName").StringValue :
                             abtest[currentOffer + "_productName"].ToString();
-                        string coinswon =
+                        string coinValue =
                             abtest[currentOffer + "_coinValue"].ToString().ToLower().Equals("undefined") ?
                             FirebaseRemoteConfig.GetValue(currentOffer + "_coinValue").StringValue :
                             abtest[currentOffer + "_coinValue"].ToString();
@@ -1964,7 +1964,7 @@ public class PrepareMainMenu : MonoBehaviour
                         DebugPrint.print("GetRemoteConfigs discountPercent " + discountPercent);
                         DebugPrint.print("GetRemoteConfigs timeRemained " + timeRemained);
                         DebugPrint.print("GetRemoteConfigs productName " + productName);
-                        DebugPrint.print("GetRemoteConfigs coinValue " + coinswon);
+                        DebugPrint.print("GetRemoteConfigs coinValue " + coinValue);
                         DebugPrint.print("GetRemoteConfigs bundleText " + bundleText);
                         DebugPrint.print("GetRemoteConfigs bundleType " + bundleType);
                         DebugPrint.print("GetRemoteConfigs bundleIds " + bundleIds);
@@ -1974,7 +1974,7 @@ public class PrepareMainMenu : MonoBehaviour
                         DebugPrint.print("GetRemoteConfigs boxLabelText " + boxLabelText);
                         specialOfferController.SetSpecialOfferData(offerId, currentOffer, productName,
                             showTime, initPrice, currentPrice, discountPercent, timeRemained,
-                            offerType, coinswon, bundleText, bundleType, bundleIds, surePopupEnabled, 
+                            offerType, coinValue, bundleText, bundleType, bundleIds, surePopupEnabled, 
                             assetIndex, notifEnabled, boxLabelText);
                     }
                 }

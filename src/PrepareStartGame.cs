@@ -1562,10 +1562,10 @@ public class PrepareStartGame : MonoBehaviour
                             {
                                 if (mohrehList[i].GetComponent<MoveAndTouch>().enabled)
                                 {
-                                    int Segment = boardSegments.GetPointBoardSegmentsId(mohrehList[i].transform.localPosition);
-                                    if (!notedSegmentsAndMohreh.ContainsKey(Segment))
+                                    int segmentId = boardSegments.GetPointBoardSegmentsId(mohrehList[i].transform.localPosition);
+                                    if (!notedSegmentsAndMohreh.ContainsKey(segmentId))
                                     {
-                                        notedSegmentsAndMohreh.Add(Segment, i);
+                                        notedSegmentsAndMohreh.Add(segmentId, i);
                                     }
                                 }
                             }
@@ -1576,11 +1576,11 @@ public class PrepareStartGame : MonoBehaviour
                             {
                                 if (mohrehList[i].GetComponent<MoveAndTouch>().enabled)
                                 {
-                                    int Segment = boardSegments.GetPointBoardSegmentsId(mohrehList[i].transform.localPosition);
+                                    int segmentId = boardSegments.GetPointBoardSegmentsId(mohrehList[i].transform.localPosition);
 
-                                    if (!notedSegmentsAndMohreh.ContainsKey(Segment))
+                                    if (!notedSegmentsAndMohreh.ContainsKey(segmentId))
                                     {
-                                        notedSegmentsAndMohreh.Add(Segment, i);
+                                        notedSegmentsAndMohreh.Add(segmentId, i);
                                     }
                                 }
                             }
@@ -3158,7 +3158,7 @@ public class PrepareStartGame : MonoBehaviour
             }
             // No XP earned, or the second-move restriction mode, hides the XP and coin rewards on
             // a win.
-            if (totalXpSumNumber <= 0|| GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.SecondMoveGPlayString))
+            if (totalXpSumNumber <= 0|| GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.HighRestrictionMode))
             {
                 SingleXPIcons.gameObject.SetActive(false);
                 XpListButton.gameObject.SetActive(false);
@@ -3355,7 +3355,7 @@ public class PrepareStartGame : MonoBehaviour
                 XPOfMatchBackground.GetComponent<Animator>().enabled = false;
                 InGameXPsToast.gameObject.SetActive(false);
             }
-            if (GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.SecondMoveGPlayString))
+            if (GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.HighRestrictionMode))
             {
                 SingleXPIcons.gameObject.SetActive(false);
                 XpListButton.gameObject.SetActive(false);
@@ -3368,7 +3368,7 @@ public class PrepareStartGame : MonoBehaviour
         }
         // Tutorial matches, iTunes and the restriction mode get no rematch or share button, and
         // the back button is centred horizontally.
-        if (matchMode.Equals("tutorial") || matchMode.Equals("tutorialSkip") || WebSocketTest.CurrentMarketName.Equals(WebSocketTest.ItunesMarketName) || GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.SecondMoveGPlayString))
+        if (matchMode.Equals("tutorial") || matchMode.Equals("tutorialSkip") || WebSocketTest.CurrentMarketName.Equals(WebSocketTest.ItunesMarketName) || GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.HighRestrictionMode))
         {
             RematchButton.gameObject.SetActive(false);
             SetShareButtonPositionInUI("top");

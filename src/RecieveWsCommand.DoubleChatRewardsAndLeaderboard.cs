@@ -33,8 +33,8 @@ public partial class RecieveWsCommand : MonoBehaviour {
 				DebugPrint.print(" ResponseDoubleAnswer doubleNumber " + realDoubleValue);
 				inGameRules.ChangeDoubleButtonState(EnumList.GameState.RecieveDouble,realDoubleValue);
 			}
-			string jsonStringiamount = jsonData["match"]["currentGame"]["matchPrize"].ToString();
-			prepareStartGame.SetUpCoinData(jsonStringiamount);
+			string matchPrize = jsonData["match"]["currentGame"]["matchPrize"].ToString();
+			prepareStartGame.SetUpCoinData(matchPrize);
 		}
 		else 
 		{
@@ -281,10 +281,10 @@ public partial class RecieveWsCommand : MonoBehaviour {
 				}
 				// Order: the claim animation runs and the profile is requested before the loading
 				// indicator is hidden.
-				NewLeaderboardController nlc = GameObject.FindGameObjectWithTag("NewLeaderboard").GetComponent<NewLeaderboardController>();
-				nlc.RunClaimRewardAnimationAndHidePopup();
+				NewLeaderboardController newLeaderboardController = GameObject.FindGameObjectWithTag("NewLeaderboard").GetComponent<NewLeaderboardController>();
+				newLeaderboardController.RunClaimRewardAnimationAndHidePopup();
 				SendWsCommand.GetProfile(Application.version, BundleVersionController.BundleVersionCode);
-				nlc.HideLoading();
+				newLeaderboardController.HideLoading();
 			}
 		}
 		else 

@@ -429,9 +429,9 @@ public partial class RecieveWsCommand : MonoBehaviour
 			prepareStartGame = GameObject.FindGameObjectWithTag("StartGame").GetComponent<PrepareStartGame>();
 		}
 
-		string xpNumberBinded = ((JsonData)jsonData["xp"]).ToString();
+		string xp = ((JsonData)jsonData["xp"]).ToString();
 
-		prepareStartGame.ShowScorePopup(xpNumberBinded);
+		prepareStartGame.ShowScorePopup(xp);
 	}
 
 	public void RematchRequestAnswer(JsonData jsonData)

@@ -56,7 +56,7 @@ public partial class RecieveWsCommand : MonoBehaviour
         // restriction is not the second-move mode, and this is not a reconnect.
         if (((jsonData["match"]["chat"]).ToString().ToLower().Equals("true"))
             && (!WebSocketTest.CurrentMarketName.Equals(WebSocketTest.ItunesMarketName))
-            && (!GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.SecondMoveGPlayString))
+            && (!GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.HighRestrictionMode))
             && (!isReconnect))
         {
             prepareStartGame.ShowChatButton();

@@ -107,11 +107,11 @@ public partial class RecieveWsCommand : MonoBehaviour
                     }
                     else if (jsonData["gprating"].ToString().Equals("low"))
                     {
-                        GPlayEnglishController.GplayRestrictionMode = GPlayEnglishController.FirstMoveGPlayString;
+                        GPlayEnglishController.GplayRestrictionMode = GPlayEnglishController.LowRestrictionMode;
                     }
                     else if (jsonData["gprating"].ToString().Equals("high"))
                     {
-                        GPlayEnglishController.GplayRestrictionMode = GPlayEnglishController.SecondMoveGPlayString;
+                        GPlayEnglishController.GplayRestrictionMode = GPlayEnglishController.HighRestrictionMode;
                     }
 
                     // The mode is saved so it is kept across sessions, including when it was
@@ -120,12 +120,12 @@ public partial class RecieveWsCommand : MonoBehaviour
                     backgammonData.GplayRestrictionMode = GPlayEnglishController.GplayRestrictionMode;
                     GameData.SaveJson(backgammonData);
 
-                    if (GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.FirstMoveGPlayString))
+                    if (GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.LowRestrictionMode))
                     {
                         GameObject.FindGameObjectWithTag("GplayEnglishController").GetComponent<GPlayEnglishController>()
                             .LowRestrictionGPlayAction();
                     }
-                    else if (GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.SecondMoveGPlayString))
+                    else if (GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.HighRestrictionMode))
                     {
                         GameObject.FindGameObjectWithTag("GplayEnglishController").GetComponent<GPlayEnglishController>()
                             .HighRestrictionGPlayAction();
@@ -329,7 +329,7 @@ public partial class RecieveWsCommand : MonoBehaviour
                 // High restriction or the iTunes market hides the daily coin button even when
                 // dailyCoin is non-zero.
                 if (dailyCoin != 0 && !WebSocketTest.CurrentMarketName.Equals(WebSocketTest.ItunesMarketName) &&
-                    !GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.SecondMoveGPlayString))
+                    !GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.HighRestrictionMode))
                 {
                     prepareMainMenu.EnableDailyCoinButton();
                     GameObject.FindGameObjectWithTag("LocalNotification")
@@ -395,7 +395,7 @@ public partial class RecieveWsCommand : MonoBehaviour
                 // shown.
                 if (jsonData["player"]["levelUp"] != null && GameData.GetPlayerDataInstance().MainSceneTutorial &&
                     !WebSocketTest.CurrentMarketName.Equals(WebSocketTest.ItunesMarketName) &&
-                    !GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.SecondMoveGPlayString))
+                    !GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.HighRestrictionMode))
                 {
                     popupsOrderController.AddPopup(PopupsOrderController.PopupForOrderName.LevelUp, () =>
                     {
@@ -524,7 +524,7 @@ public partial class RecieveWsCommand : MonoBehaviour
                 // daily coin and level-up popups.
                 if (jsonData["newAssets"]["vitrin"].Count > 0 &&
                     !WebSocketTest.CurrentMarketName.Equals(WebSocketTest.ItunesMarketName) &&
-                    !GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.SecondMoveGPlayString))
+                    !GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.HighRestrictionMode))
                 {
                     GetVitrinAnswer(jsonData["newAssets"]["vitrin"]);
                 }
@@ -538,7 +538,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 
                 if (jsonData["getAssets"] != null &&
                     !WebSocketTest.CurrentMarketName.Equals(WebSocketTest.ItunesMarketName) &&
-                    !GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.SecondMoveGPlayString))
+                    !GPlayEnglishController.GplayRestrictionMode.Equals(GPlayEnglishController.HighRestrictionMode))
                 {
                     GetAssetsAnswer(jsonData["getAssets"]);
                 }

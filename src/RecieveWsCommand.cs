@@ -567,7 +567,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 
 
         NoMove = false;
-        int shash111 = int.Parse(jsonData["match"]["currentGame"]["turnPlayer"]["currentPieceType"].ToString());
+        int turnPieceType = int.Parse(jsonData["match"]["currentGame"]["turnPlayer"]["currentPieceType"].ToString());
         bool isClientTurn = false;
 
         // The host plays piece type 0 and the guest plays piece type 1. The turn is the client's
@@ -575,7 +575,7 @@ public partial class RecieveWsCommand : MonoBehaviour
         // isClientTurn = true.
         if (isHost)
         {
-            if (shash111 == 0)
+            if (turnPieceType == 0)
             {
                 isClientTurn = true;
             }
@@ -586,7 +586,7 @@ public partial class RecieveWsCommand : MonoBehaviour
         }
         else
         {
-            if (shash111 == 1)
+            if (turnPieceType == 1)
             {
                 isClientTurn = true;
             }
@@ -704,7 +704,7 @@ public partial class RecieveWsCommand : MonoBehaviour
             prepareStartGame.CorrectMoveAndTouchFunctionForPieces(isHost);
         }
 
-        DebugPrint.print("EventTurnStart " + shash111);
+        DebugPrint.print("EventTurnStart " + turnPieceType);
     }
     /// <summary>
     /// On success, this returns to MainScene only when there is no match or the match is over.

@@ -518,13 +518,13 @@ public class SendWsCommand : MonoBehaviour {
         }
     }
 
-	public static void SetVitrinStatus(int timeStamp1, int timeStamp2, int timeStamp3,int timeStamp4)
+	public static void SetVitrinStatus(int startTimestamp, int endTimestamp, int competitionStartTimestamp,int competitionEndTimestamp)
 	{
 		if (WebSocketTest.GetWebSocketInstance() != null && ConnectionIsOpen())
 		{
 			// Argument order maps to startTimestamp, endTimestamp, competitionStartTimestamp and
 			// competitionEndTimestamp.
-			WebSocketTest.GetWebSocketInstance().Send("{\"comm\":\"setVitrinTimestamps\",\"startTimestamp\":" + timeStamp1 + ",\"endTimestamp\":" + timeStamp2 + ",\"competitionStartTimestamp\":" + timeStamp3 + ",\"competitionEndTimestamp\":" + timeStamp4 + "}");
+			WebSocketTest.GetWebSocketInstance().Send("{\"comm\":\"setVitrinTimestamps\",\"startTimestamp\":" + startTimestamp + ",\"endTimestamp\":" + endTimestamp + ",\"competitionStartTimestamp\":" + competitionStartTimestamp + ",\"competitionEndTimestamp\":" + competitionEndTimestamp + "}");
 		}
 	}
 

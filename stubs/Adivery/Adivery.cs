@@ -45,9 +45,9 @@ namespace AdiveryUnity
 
         public static void Show(string placementId)
         {
-            bool was;
-            lock (gate) was = placementId != null && loaded.Remove(placementId);
-            if (!was)
+            bool wasLoaded;
+            lock (gate) wasLoaded = placementId != null && loaded.Remove(placementId);
+            if (!wasLoaded)
             {
                 foreach (var l in Listeners()) l.Error(new AdiveryError { PlacementId = placementId, Reason = "ad is not loaded" });
                 return;

@@ -46,12 +46,12 @@ namespace GameServer
 
             Port = port;
             // One port for the WebSocket and the asset files (HTTP GET under data.json's assetBaseUrl).
-            var wss = new HttpServer(IPAddress.Parse(Setting("listen", "127.0.0.1")), port, false);
-            wss.OnGet += (s, e) => Players.ServeFile(e.Request.RawUrl, e.Response);
-            wss.KeepClean = false;
-            wss.Log.Output = (d, path) => Log("   (socket) " + d.Message.Split('\n')[0]);
-            wss.AddWebSocketService<Session>("/");
-            wss.Start();
+            var httpServer = new HttpServer(IPAddress.Parse(Setting("listen", "127.0.0.1")), port, false);
+            httpServer.OnGet += (s, e) => Players.ServeFile(e.Request.RawUrl, e.Response);
+            httpServer.KeepClean = false;
+            httpServer.Log.Output = (d, path) => Log("   (socket) " + d.Message.Split('\n')[0]);
+            httpServer.AddWebSocketService<Session>("/");
+            httpServer.Start();
             Log("game server stand-in listening on ws://localhost:" + port + "/ (data " + dataPath + ", robot delay " + RobotDelay + " ms); Ctrl+C stops it");
             System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
@@ -91,13 +91,13 @@ namespace GameServer
                 {
                     try
                     {
-                        bool was = Flag(Data["maintenance"], "on");
+                        bool wasOn = Flag(Data["maintenance"], "on");
                         Data = JsonMapper.ToObject(File.ReadAllText(path));
                         seen = t;
                         Log("   data file reloaded");
                         var mt = Data["maintenance"];
                         long end = (long)Dbl(mt, "endUnixTime");
-                        if (!was && Flag(mt, "on"))
+                        if (!wasOn && Flag(mt, "on"))
                             foreach (var p in Players.ById.Values)
                                 if (p.Session != null) p.Send(O("comm", "eventMaintenance", "title", Str(mt, "title"), "description", Str(mt, "description"), "end", end > 0 ? (int)(end - Now()) : 0));
                     }

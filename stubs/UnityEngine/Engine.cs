@@ -415,8 +415,8 @@ namespace UnityEngine
             var engine = typeof(Object).Assembly;
             string engineName = engine.GetName().Name;
             var seen = new HashSet<string>();
-            var context = System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(engine);   // the game's, as a player process has one
-            var queue = new Queue<Assembly>(context.Assemblies);
+            var loadContext = System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(engine);   // the game's, as a player process has one
+            var queue = new Queue<Assembly>(loadContext.Assemblies);
             var entry = Assembly.GetEntryAssembly();
             if (entry != null) queue.Enqueue(entry);
             var found = new List<KeyValuePair<int, MethodInfo>>();
@@ -430,7 +430,7 @@ namespace UnityEngine
                 {
                     if (r.Name == engineName) refsEngine = true;
                     if (r.Name.StartsWith("System") || r.Name.StartsWith("Microsoft") || r.Name == "netstandard" || r.Name == "mscorlib") continue;
-                    try { queue.Enqueue(context.LoadFromAssemblyName(r)); } catch (Exception) { }
+                    try { queue.Enqueue(loadContext.LoadFromAssemblyName(r)); } catch (Exception) { }
                 }
                 if (!refsEngine) continue;
                 Type[] types;
