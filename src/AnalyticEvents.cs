@@ -72,7 +72,7 @@ public class AnalyticEvents : MonoBehaviour
         // A new dictionary is built on each call with one key, so Add cannot meet a duplicate key.
         Dictionary<string, string> dictionary = new Dictionary<string, string>();
         dictionary.Add("step", "clicked");
-        Flurry.LogEvent("dailycoin", (IDictionary<string, string>)dictionary);
+        Flurry.LogEvent("dailycoin", dictionary);
       }
     }
     else
@@ -84,7 +84,7 @@ public class AnalyticEvents : MonoBehaviour
         return;
       Dictionary<string, string> dictionary = new Dictionary<string, string>();
       dictionary.Add("step", "new:clicked");
-      Flurry.LogEvent("dailycoin", (IDictionary<string, string>)dictionary);
+      Flurry.LogEvent("dailycoin", dictionary);
     }
   }
 
@@ -95,7 +95,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "new:rewarded");
-    Flurry.LogEvent("dailycoin", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("dailycoin", dictionary);
   }
 
   public void DailyCoinClosePopupGAEvent()
@@ -111,7 +111,7 @@ public class AnalyticEvents : MonoBehaviour
       {
         Dictionary<string, string> dictionary = new Dictionary<string, string>();
         dictionary.Add("step", "firstRewarded");
-        Flurry.LogEvent("dailycoin", (IDictionary<string, string>)dictionary);
+        Flurry.LogEvent("dailycoin", dictionary);
       }
     }
     else
@@ -121,7 +121,7 @@ public class AnalyticEvents : MonoBehaviour
         return;
       Dictionary<string, string> dictionary = new Dictionary<string, string>();
       dictionary.Add("step", "new:closed");
-      Flurry.LogEvent("dailycoin", (IDictionary<string, string>)dictionary);
+      Flurry.LogEvent("dailycoin", dictionary);
     }
   }
 
@@ -137,7 +137,7 @@ public class AnalyticEvents : MonoBehaviour
       {
         Dictionary<string, string> dictionary = new Dictionary<string, string>();
         dictionary.Add("step", "videoAd:clicked");
-        Flurry.LogEvent("dailycoin", (IDictionary<string, string>)dictionary);
+        Flurry.LogEvent("dailycoin", dictionary);
       }
     }
     else
@@ -147,7 +147,7 @@ public class AnalyticEvents : MonoBehaviour
         return;
       Dictionary<string, string> dictionary = new Dictionary<string, string>();
       dictionary.Add("step", "new:videoAd:clicked");
-      Flurry.LogEvent("dailycoin", (IDictionary<string, string>)dictionary);
+      Flurry.LogEvent("dailycoin", dictionary);
     }
   }
 
@@ -186,7 +186,7 @@ public class AnalyticEvents : MonoBehaviour
       dictionary.Add("step", "shopClicked");
       // Shares the Flurry event "VideoAd" with TamashaeeButtonTapCountGAEvent and
       // TamashaeeCloseButtonTapCountGAEvent. Only the step value tells them apart.
-      Flurry.LogEvent("VideoAd", (IDictionary<string, string>)dictionary);
+      Flurry.LogEvent("VideoAd", dictionary);
     }
   }
 
@@ -227,7 +227,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "2ndPopup:closedPopup");
-    Flurry.LogEvent("spinner", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("spinner", dictionary);
   }
 
   public void Spinner2xPopupTapOnVideoAdButtonCountGAEvent()
@@ -239,7 +239,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "2ndPopup:videoAd:clicked");
-    Flurry.LogEvent("spinner", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("spinner", dictionary);
   }
 
   public void WelcomeButtonTapCountGAEvent()
@@ -281,7 +281,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "Welcome:clicked");
-    Flurry.LogEvent("Login", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("Login", dictionary);
   }
 
   public void LoginInProfileTapCountGAEvent()
@@ -294,7 +294,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "Profile:clicked");
-    Flurry.LogEvent("Login", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("Login", dictionary);
   }
 
   public void RegisterInProfileTapCountGAEvent()
@@ -306,7 +306,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "Profile:clicked");
-    Flurry.LogEvent("Register", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("Register", dictionary);
   }
 
   public void ReconnectInternetPopupTapCountGAEvent()
@@ -363,7 +363,7 @@ public class AnalyticEvents : MonoBehaviour
     dictionary.Add("step", "clicked");
     // The split is made at the last part here. The Flurry event is "agm:returnMain" with step
     // "clicked", not "agm" with a longer step.
-    Flurry.LogEvent("agm:returnMain", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("agm:returnMain", dictionary);
   }
 
   /// <summary>
@@ -560,7 +560,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "videoAd:clicked");
-    Flurry.LogEvent("levelup", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("levelup", dictionary);
   }
 
   public void LevelUpClosePopupTapCount()
@@ -572,7 +572,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "closed");
-    Flurry.LogEvent("levelup", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("levelup", dictionary);
   }
 
   public void InGameChatPopupOpenedCount()
@@ -597,7 +597,7 @@ public class AnalyticEvents : MonoBehaviour
     dictionary.Add("step", "socialList:opened");
     // All inviteFriend methods share the Flurry event "inviteFriend". Each is told apart only by
     // its step, which is the GameAnalytics name minus its first part.
-    Flurry.LogEvent("inviteFriend", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("inviteFriend", dictionary);
   }
 
   public void InviteFriendShareInviteCodePopupExitButtonTapCount()
@@ -609,7 +609,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "socialList:close");
-    Flurry.LogEvent("inviteFriend", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("inviteFriend", dictionary);
   }
 
   public void InviteFriendEnterCodeButtonTapCount()
@@ -621,7 +621,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "enterInviteCode:opened");
-    Flurry.LogEvent("inviteFriend", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("inviteFriend", dictionary);
   }
 
   public void InviteFriendRewardPopupClaimButtonTapCount()
@@ -633,7 +633,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "enterInviteCode:rewardPopup:claim");
-    Flurry.LogEvent("inviteFriend", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("inviteFriend", dictionary);
   }
 
   public void InviteFriendEnterInviteCodePopupCloseTapCount()
@@ -645,7 +645,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "enterInviteCode:close");
-    Flurry.LogEvent("inviteFriend", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("inviteFriend", dictionary);
   }
 
   public void InviteFriendReturnToInviteButtonTapCount()
@@ -659,7 +659,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "congratulationsPopup:returnToInviteFriend");
-    Flurry.LogEvent("inviteFriend", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("inviteFriend", dictionary);
   }
 
   public void InviteFriendButtonTapCount()
@@ -671,7 +671,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "opened");
-    Flurry.LogEvent("inviteFriend", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("inviteFriend", dictionary);
   }
 
   public void GoogleRatingPopupTapYesCount()
@@ -698,7 +698,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "SaveGamePopup:clicked");
-    Flurry.LogEvent("Register", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("Register", dictionary);
   }
 
   public void TapGPGInRegisterPopupGAEvent()
@@ -712,7 +712,7 @@ public class AnalyticEvents : MonoBehaviour
     dictionary.Add("step", "SaveGamePopup:clicked");
     // The three GPGAccount methods share the Flurry event "GPGAccount". Their steps name the
     // screen: SaveGamePopup, Profile or Welcome.
-    Flurry.LogEvent("GPGAccount", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("GPGAccount", dictionary);
   }
 
   public void TapGPGInAccountInformationPopupGAEvent()
@@ -724,7 +724,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "Profile:clicked");
-    Flurry.LogEvent("GPGAccount", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("GPGAccount", dictionary);
   }
 
   public void TapGPGInWelcomeGAEvent()
@@ -736,7 +736,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "Welcome:clicked");
-    Flurry.LogEvent("GPGAccount", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("GPGAccount", dictionary);
   }
 
   public void VideoAdAnotherOneTapCountGAEvent()
@@ -758,7 +758,7 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "mainClicked");
-    Flurry.LogEvent("VideoAd", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("VideoAd", dictionary);
   }
 
   public void TamashaeeCloseButtonTapCountGAEvent()
@@ -770,6 +770,6 @@ public class AnalyticEvents : MonoBehaviour
       return;
     Dictionary<string, string> dictionary = new Dictionary<string, string>();
     dictionary.Add("step", "closed");
-    Flurry.LogEvent("VideoAd", (IDictionary<string, string>)dictionary);
+    Flurry.LogEvent("VideoAd", dictionary);
   }
 }

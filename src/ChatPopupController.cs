@@ -142,14 +142,12 @@ public class ChatPopupController : MonoBehaviour
                     // they end.
                     if (coroutines[i] == null)
                     {
-                        var tmpI = i;
-                        coroutines[i] = StartCoroutine(TimerCountDown(endTime, chatPackRemainedTimeTexts[i], tmpI));
+                        coroutines[i] = StartCoroutine(TimerCountDown(endTime, chatPackRemainedTimeTexts[i], i));
                     }
                     else
                     {
-                        var tmpI = i;
                         StopCoroutine(coroutines[i]);
-                        coroutines[i] = StartCoroutine(TimerCountDown(endTime, chatPackRemainedTimeTexts[i], tmpI));
+                        coroutines[i] = StartCoroutine(TimerCountDown(endTime, chatPackRemainedTimeTexts[i], i));
                     }
                 }
             }

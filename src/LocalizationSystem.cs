@@ -259,13 +259,11 @@ public class LocalizationSystem : MonoBehaviour
             {
                 // English assets sit beside the Farsi ones with " en" appended, e.g. "Icons/Play"
                 // becomes "Icons/Play en".
-                Sprite localizedSprite = Resources.Load(key + " en", typeof(Sprite)) as Sprite;
-                return localizedSprite;
+                return Resources.Load(key + " en", typeof(Sprite)) as Sprite;
             }
             else
             {
-                Sprite localizedSprite = Resources.Load(key, typeof(Sprite)) as Sprite;
-                return localizedSprite;
+                return Resources.Load(key, typeof(Sprite)) as Sprite;
             }
         }
         return null;
@@ -278,13 +276,11 @@ public class LocalizationSystem : MonoBehaviour
             if (currentLanguage == Language.English)
             {
                 // Same " en" suffix rule as sprites; a missing clip returns null.
-                AudioClip localizedClip = Resources.Load(key + " en", typeof(AudioClip)) as AudioClip;
-                return localizedClip;
+                return Resources.Load(key + " en", typeof(AudioClip)) as AudioClip;
             }
             else
             {
-                AudioClip localizedClip = Resources.Load(key, typeof(AudioClip)) as AudioClip;
-                return localizedClip; 
+                return Resources.Load(key, typeof(AudioClip)) as AudioClip;
             }
         }
         return null;

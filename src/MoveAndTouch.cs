@@ -139,7 +139,7 @@ public class MoveAndTouch : MonoBehaviour ,IBeginDragHandler,IDragHandler, IEndD
                 {
                     // mohrehId is 1-based in mohrehList. Drawing on top is skipped under the
                     // tutorial canvas so its sibling order is kept.
-                    if (!((Transform)prepareStartGame.mohrehList[mohrehId - 1]).parent.name.Equals("TutorialCanvas"))
+                    if (!prepareStartGame.mohrehList[mohrehId - 1].parent.name.Equals("TutorialCanvas"))
                     {
                         transform.SetAsLastSibling();
                     }

@@ -876,7 +876,7 @@ public class NewLeaderboardController : MonoBehaviour
             leaderboardInnerBackgroundNonColorImages[i].color = SarasariBackgroundColor;
         }
 
-        leaderboardTabBadge.sprite = (Sprite) Resources.Load("Sprites/Leaderboard/Cups/cup sarasari", typeof(Sprite)) as Sprite;
+        leaderboardTabBadge.sprite = Resources.Load("Sprites/Leaderboard/Cups/cup sarasari", typeof(Sprite)) as Sprite;
 
         HideUserDetailTooltip();
 
@@ -944,7 +944,7 @@ public class NewLeaderboardController : MonoBehaviour
             leaderboardInnerBackgroundNonColorImages[i].color = OstaniBackgroundColor;
         }
 
-        leaderboardTabBadge.sprite = (Sprite) Resources.Load("Sprites/Leaderboard/Cups/cup ostani", typeof(Sprite)) as Sprite;
+        leaderboardTabBadge.sprite = Resources.Load("Sprites/Leaderboard/Cups/cup ostani", typeof(Sprite)) as Sprite;
 
         HideUserDetailTooltip();
 
@@ -1004,7 +1004,7 @@ public class NewLeaderboardController : MonoBehaviour
 
         // The cup sprite name follows the league number, e.g. league 3 loads "cup 3".
         leaderboardTabBadge.sprite =
-            (Sprite) Resources.Load("Sprites/Leaderboard/Cups/cup " + leagueNumber.ToString(), typeof(Sprite)) as Sprite;
+            Resources.Load("Sprites/Leaderboard/Cups/cup " + leagueNumber.ToString(), typeof(Sprite)) as Sprite;
 
         HideUserDetailTooltip();
 
@@ -1178,7 +1178,7 @@ public class NewLeaderboardController : MonoBehaviour
         TierupDescriptionText.text = description;
         // The cup sprite is loaded by league id from Resources; an id with no matching sprite
         // leaves the image with no sprite.
-        TierupLeagueCupImage.sprite = (Sprite) Resources.Load("Sprites/Leaderboard/TierUpPopup/Big Cups/" + newLeagueId.ToString(),
+        TierupLeagueCupImage.sprite = Resources.Load("Sprites/Leaderboard/TierUpPopup/Big Cups/" + newLeagueId.ToString(),
             typeof(Sprite)) as Sprite;
         // Circle colour by league id: below 2 uses colour 1, 2 to 3 colour 2, 4 to 5 colour 3, 6
         // to 7 colour 4; 8 or above keeps whatever colour was set before.

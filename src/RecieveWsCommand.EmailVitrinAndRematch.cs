@@ -16,7 +16,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 		prepareMainMenu.HideLoading();
 		// Comparing the lowercased string accepts both a JSON boolean and a "true" or "True"
 		// string.
-		if (((JsonData)jsonData["result"]).ToString().ToLower() == "true")
+		if (jsonData["result"].ToString().ToLower() == "true")
 		{
 			registerLogin.ShowEnterCodeGameObject();
 			registerLogin.SetEnterCodeDescription();
@@ -38,8 +38,8 @@ public partial class RecieveWsCommand : MonoBehaviour
 		else
 		{
 			registerLogin.HideEnterCodeGameObject();
-			registerLogin.SetEmailError(((JsonData)jsonData["errorMessage"]).ToString());
-			registerLogin.SetRegisterTimerDescriptionError(((JsonData)jsonData["errorMessage"]).ToString());
+			registerLogin.SetEmailError(jsonData["errorMessage"].ToString());
+			registerLogin.SetRegisterTimerDescriptionError(jsonData["errorMessage"].ToString());
 
 			// As on success, a failed resend is not logged, so the error event is counted once per
 			// email attempt.
@@ -63,9 +63,9 @@ public partial class RecieveWsCommand : MonoBehaviour
 		PlayGamesController playGamesController = GameObject.FindGameObjectWithTag("PlayGamesController").GetComponent<PlayGamesController>();
 
 		prepareMainMenu.HideLoading();
-		if (((JsonData)jsonData["result"]).ToString().ToLower() == "true")
+		if (jsonData["result"].ToString().ToLower() == "true")
 		{
-			string coin = ((JsonData)jsonData["reward"]).ToString();
+			string coin = jsonData["reward"].ToString();
 			DebugPrint.print("auth VerifyEmailAnswer reward " + coin);
 			if (fromGoogleSignIn)
 			{
@@ -159,7 +159,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 		PrepareMainMenu prepareMainMenu = GameObject.FindGameObjectWithTag("MainMenuInfo").GetComponent<PrepareMainMenu>();
 		RegisterLoginController registerLogin = GameObject.FindGameObjectWithTag("RegisterLogin").GetComponent<RegisterLoginController>();
 		prepareMainMenu.HideLoading();
-		if (((JsonData)jsonData["result"]).ToString().ToLower() == "true")
+		if (jsonData["result"].ToString().ToLower() == "true")
 		{
 			registerLogin.LoginShowEnterCodeGameObject();
 			registerLogin.LoginSetEnterCodeDescription();
@@ -178,14 +178,14 @@ public partial class RecieveWsCommand : MonoBehaviour
 		}
 		else
 		{
-			registerLogin.LoginSetEmailError(((JsonData)jsonData["errorMessage"]).ToString());
-			registerLogin.SetLoginTimerDescriptionError(((JsonData)jsonData["errorMessage"]).ToString());
+			registerLogin.LoginSetEmailError(jsonData["errorMessage"].ToString());
+			registerLogin.SetLoginTimerDescriptionError(jsonData["errorMessage"].ToString());
 
 			if (registerLogin.ResendVerifyCodeCount == 0)
 			{
 				// Only these three error codes are logged, and any other code produces no event.
 				// Missing errorCode throws, because LitJson indexes strictly.
-				if (((JsonData)jsonData["errorCode"]).ToString().Equals("emailNotFound"))
+				if (jsonData["errorCode"].ToString().Equals("emailNotFound"))
 				{
 					GameAnalytics.NewDesignEvent("Login:SendVerificationCode:EmailNotRegisterd");
 					if (WebSocketTest.IsRelease)
@@ -195,7 +195,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 						FlurrySDK.Flurry.LogEvent("Login", parameters);
 					}
 				}
-				else if (((JsonData)jsonData["errorCode"]).ToString().Equals("emailInvalid"))
+				else if (jsonData["errorCode"].ToString().Equals("emailInvalid"))
 				{
 					GameAnalytics.NewDesignEvent("Login:SendVerificationCode:EmailNotValid");
 					if (WebSocketTest.IsRelease)
@@ -205,7 +205,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 						FlurrySDK.Flurry.LogEvent("Login", parameters);
 					}
 				}
-				else if (((JsonData)jsonData["errorCode"]).ToString().Equals("playerPlaying"))
+				else if (jsonData["errorCode"].ToString().Equals("playerPlaying"))
 				{
 					GameAnalytics.NewDesignEvent("Login:SendVerificationCode:EmailOwnerIsPlaying");
 					if (WebSocketTest.IsRelease)
@@ -225,7 +225,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 		RegisterLoginController registerLogin = GameObject.FindGameObjectWithTag("RegisterLogin").GetComponent<RegisterLoginController>();
 
 		prepareMainMenu.HideLoading();
-		if (((JsonData)jsonData["result"]).ToString().ToLower() == "true")
+		if (jsonData["result"].ToString().ToLower() == "true")
 		{
 			// Cleared on a successful recovery only. A failed code leaves the analytics session
 			// flag untouched.
@@ -233,8 +233,8 @@ public partial class RecieveWsCommand : MonoBehaviour
 
 			registerLogin.HideLoginCanvas();
 			BackgammonJsonData playerData = GameData.GetPlayerDataInstance();
-			playerData.PlayerId = ((JsonData)jsonData["player"]["id"]).ToString();
-			playerData.AccessToken = ((JsonData)jsonData["accessToken"]).ToString();
+			playerData.PlayerId = jsonData["player"]["id"].ToString();
+			playerData.AccessToken = jsonData["accessToken"].ToString();
 			// These flags are written together and saved at once, before the scene load. The
 			// tutorial flags are forced done, while leaderboard unlock and avatar shop onboarding
 			// are reset to false.
@@ -251,7 +251,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 			// token are on disk when MainScene starts.
 			GameData.SaveJson(playerData);
 
-			WebSocketTest.ChangeCurrentMarketFromServer(((JsonData)jsonData["player"]["currentMarket"]).ToString());
+			WebSocketTest.ChangeCurrentMarketFromServer(jsonData["player"]["currentMarket"].ToString());
 
 			GameObject.FindGameObjectWithTag("ChangeScene").GetComponent<ChangeScene>().StartSceneLoading("MainScene");
 
@@ -306,21 +306,21 @@ public partial class RecieveWsCommand : MonoBehaviour
 
 	public void GetAssetsAnswer(JsonData jsonData)
 	{
-		if (((JsonData)jsonData["result"]).ToString().ToLower() == "true")
+		if (jsonData["result"].ToString().ToLower() == "true")
 		{
-			string baseUrl = ((JsonData)jsonData["baseUrl"]).ToString();
+			string baseUrl = jsonData["baseUrl"].ToString();
 			for (int i = 0; i < jsonData["assets"].Count; i++)
 			{
 				// Each asset URL is baseUrl and file joined with no separator added, so the server
 				// must supply any slash. A non-numeric id or version makes Parse throw and stops
 				// the loop, so later assets are never requested.
 				AssetBundle assetBundle = GameObject.FindGameObjectWithTag("AssetBundle").GetComponent<AssetBundle>();
-				assetBundle.GetAssetBundle(baseUrl + ((JsonData)jsonData["assets"][i]["file"]).ToString(),
-					((JsonData)jsonData["assets"][i]["objectName"]).ToString(),
+				assetBundle.GetAssetBundle(baseUrl + jsonData["assets"][i]["file"].ToString(),
+					jsonData["assets"][i]["objectName"].ToString(),
 					false,
-					int.Parse(((JsonData)jsonData["assets"][i]["id"]).ToString()),
+					int.Parse(jsonData["assets"][i]["id"].ToString()),
 					"false",
-					uint.Parse(((JsonData)jsonData["assets"][i]["version"]).ToString()));
+					uint.Parse(jsonData["assets"][i]["version"].ToString()));
 			}
 		}
 		else
@@ -364,20 +364,20 @@ public partial class RecieveWsCommand : MonoBehaviour
 			AssetBundle assetBundle = GameObject.FindGameObjectWithTag("AssetBundle").GetComponent<AssetBundle>();
 			// Element 0 must exist and carry vitrinAsset, or the indexer throws. An empty array is
 			// not handled here.
-			assetBundle.GetVitrinAssetBundle(((JsonData)jsonData[0]["vitrinAsset"]["baseUrl"]).ToString() + ((JsonData)jsonData[0]["vitrinAsset"]["file"]).ToString(),
-				((JsonData)jsonData[0]["vitrinAsset"]["objectName"]).ToString(),
+			assetBundle.GetVitrinAssetBundle(jsonData[0]["vitrinAsset"]["baseUrl"].ToString() + jsonData[0]["vitrinAsset"]["file"].ToString(),
+				jsonData[0]["vitrinAsset"]["objectName"].ToString(),
 				jsonData,
-				uint.Parse(((JsonData)jsonData[0]["vitrinAsset"]["version"]).ToString()));
+				uint.Parse(jsonData[0]["vitrinAsset"]["version"].ToString()));
 		}
 		else
 		{
 			// Only the first element's itemType decides the controller. Any value other than these
 			// two leaves the reply unused.
-			if (((JsonData)jsonData[0]["itemType"]).ToString().Equals("smartVitrin"))
+			if (jsonData[0]["itemType"].ToString().Equals("smartVitrin"))
 			{
 				vitrinController.GetComponent<SmartVitrinController>().GetSmartVitrin(jsonData);
 			}
-			else if (((JsonData)jsonData[0]["itemType"]).ToString().Equals("competition"))
+			else if (jsonData[0]["itemType"].ToString().Equals("competition"))
 			{
 				vitrinController.GetComponent<VitrinController>().GetVitrinAsset(jsonData);
 			}
@@ -386,7 +386,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 
 	public void GetCompetitionLeaderBoardAnswer(JsonData jsonData)
 	{
-		if (((JsonData)jsonData["result"]).ToString().ToLower() == "true")
+		if (jsonData["result"].ToString().ToLower() == "true")
 		{
 			GameObject vitrinController = GameObject.FindGameObjectWithTag("VitrinController");
 			if (vitrinController != null)
@@ -397,20 +397,20 @@ public partial class RecieveWsCommand : MonoBehaviour
 				List<LeaderboardItem> allData = new List<LeaderboardItem>();
 				for (int i = 0; i < jsonData["board"]["competition"].Count; i++)
 				{
-					LeaderboardItem item = new LeaderboardItem(((JsonData)jsonData["board"]["competition"][i]["name"]).ToString(),
-						int.Parse(((JsonData)jsonData["board"]["competition"][i]["avatar"]).ToString()),
+					LeaderboardItem item = new LeaderboardItem(jsonData["board"]["competition"][i]["name"].ToString(),
+						int.Parse(jsonData["board"]["competition"][i]["avatar"].ToString()),
 						i + 1,
-						((JsonData)jsonData["board"]["competition"][i]["xp"]).ToString(),
-						((JsonData)jsonData["board"]["competition"][i]["levelNumber"]).ToString());
+						jsonData["board"]["competition"][i]["xp"].ToString(),
+						jsonData["board"]["competition"][i]["levelNumber"].ToString());
 					allData.Add(item);
 				}
-				vitrinControllers.SetLeaderboardData(allData, ((JsonData)jsonData["scoreText"]).ToString());
+				vitrinControllers.SetLeaderboardData(allData, jsonData["scoreText"].ToString());
 
-				vitrinControllers.FillClientInfoInVitrinLeaderboard(((JsonData)jsonData["player"]["name"]).ToString(),
-					int.Parse(((JsonData)jsonData["player"]["avatar"]).ToString()),
-					((JsonData)jsonData["player"]["levelNumber"]).ToString(),
+				vitrinControllers.FillClientInfoInVitrinLeaderboard(jsonData["player"]["name"].ToString(),
+					int.Parse(jsonData["player"]["avatar"].ToString()),
+					jsonData["player"]["levelNumber"].ToString(),
 					jsonData["player"]["competition"],
-					((JsonData)jsonData["scoreText"]).ToString());
+					jsonData["scoreText"].ToString());
 			}
 		}
 	}
@@ -429,7 +429,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 			prepareStartGame = GameObject.FindGameObjectWithTag("StartGame").GetComponent<PrepareStartGame>();
 		}
 
-		string xp = ((JsonData)jsonData["xp"]).ToString();
+		string xp = jsonData["xp"].ToString();
 
 		prepareStartGame.ShowScorePopup(xp);
 	}
@@ -447,11 +447,11 @@ public partial class RecieveWsCommand : MonoBehaviour
 		}
 		prepareStartGame.DeactiveLoading();
 		rematchController.DisableRematchButton();
-		if (((JsonData)jsonData["result"]).ToString().ToLower() == "true")
+		if (jsonData["result"].ToString().ToLower() == "true")
 		{
-			string waitingMessage = ((JsonData)jsonData["waitingMessage"]).ToString();
+			string waitingMessage = jsonData["waitingMessage"].ToString();
 			// int.Parse throws on a non-integer timeout before any popup text is set.
-			int rematchTimeout = int.Parse(((JsonData)jsonData["rematchTimeout"]).ToString());
+			int rematchTimeout = int.Parse(jsonData["rematchTimeout"].ToString());
 			prepareStartGame.SetWaitingForRequestAnswerPopUpDescription(waitingMessage);
 			rematchController.EnableWaitingForRequestAnswerPopup(rematchTimeout);
 			return;
@@ -462,7 +462,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 			{
 				// Only a "coin" error code shows the decline popup. A missing errorCode is caught
 				// and reported instead.
-				if (((JsonData)jsonData["errorCode"]).ToString().ToLower().Equals("coin"))
+				if (jsonData["errorCode"].ToString().ToLower().Equals("coin"))
 				{
 					rematchController.EnableDeclineRequestAnswerPopup();
 				}
@@ -503,7 +503,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 
 	public void RematchResponseAnswer(JsonData jsonData)
     {
-		if (((JsonData)jsonData["result"]).ToString().ToLower() == "true")
+		if (jsonData["result"].ToString().ToLower() == "true")
 		{
 			DebugPrint.print("RematchResponseAnswer");
 			if (prepareStartGame == null)
@@ -518,7 +518,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 			rematchController.DisableRematchRequestPopup();
 			// Both player-side rematch paths run the same four steps in this order: hide the menu,
 			// reset the board, show the vs screen, then play the music.
-			if (((JsonData)jsonData["accepted"]).ToString().ToLower().Equals("true"))
+			if (jsonData["accepted"].ToString().ToLower().Equals("true"))
 			{
 				prepareStartGame.DisableAfterGameMenu();
 				prepareStartGame.PrepareForRematch(true);
@@ -559,7 +559,7 @@ public partial class RecieveWsCommand : MonoBehaviour
 			rematchController = GameObject.FindGameObjectWithTag("RematchController").GetComponent<RematchController>();
 		}
 		rematchController.DisableWaitingForRequestAnswerPopup();
-		if (((JsonData)jsonData["accepted"]).ToString().ToLower().Equals("true"))
+		if (jsonData["accepted"].ToString().ToLower().Equals("true"))
 		{
 			prepareStartGame.DisableAfterGameMenu();
 			prepareStartGame.PrepareForRematch(true);
@@ -617,29 +617,29 @@ public partial class RecieveWsCommand : MonoBehaviour
 
 	public void GetFreeOffersAnswer(JsonData jsonData)
 	{
-		if (((JsonData)jsonData["result"]).ToString().ToLower() == "true")
+		if (jsonData["result"].ToString().ToLower() == "true")
 		{
 			PrepareFreeCoin freeCoin = GameObject.FindGameObjectWithTag("FreeCoin").GetComponent<PrepareFreeCoin>();
 			// Offers are passed in the order 2, 1, 0, then only the coin of entry 3. The array
 			// needs at least four entries, or the indexer throws before the popup is filled.
-			freeCoin.SetFreeCoinPopupUI(((JsonData)jsonData["offers"][2]["coin"]).ToString(),
-				((JsonData)jsonData["offers"][2]["claimed"]).ToString().ToLower(),
-				((JsonData)jsonData["offers"][1]["coin"]).ToString(),
-				((JsonData)jsonData["offers"][1]["claimed"]).ToString().ToLower(),
-				((JsonData)jsonData["offers"][0]["coin"]).ToString(),
-				((JsonData)jsonData["offers"][0]["claimed"]).ToString().ToLower(),
-				((JsonData)jsonData["offers"][3]["coin"]).ToString());
+			freeCoin.SetFreeCoinPopupUI(jsonData["offers"][2]["coin"].ToString(),
+				jsonData["offers"][2]["claimed"].ToString().ToLower(),
+				jsonData["offers"][1]["coin"].ToString(),
+				jsonData["offers"][1]["claimed"].ToString().ToLower(),
+				jsonData["offers"][0]["coin"].ToString(),
+				jsonData["offers"][0]["claimed"].ToString().ToLower(),
+				jsonData["offers"][3]["coin"].ToString());
 		}
 	}
 
 	public void ClaimFreeOfferAnswer(JsonData jsonData)
 	{
-		if (((JsonData)jsonData["result"]).ToString().ToLower() == "true")
+		if (jsonData["result"].ToString().ToLower() == "true")
 		{
 			// The profile is requested again so the client balance reflects the claimed coins.
 			SendWsCommand.GetProfile(Application.version, BundleVersionController.BundleVersionCode);
 			PrepareFreeCoin freeCoin = GameObject.FindGameObjectWithTag("FreeCoin").GetComponent<PrepareFreeCoin>();
-			string freeCoinType = ((JsonData)jsonData["type"]).ToString().ToLower();
+			string freeCoinType = jsonData["type"].ToString().ToLower();
 			if (freeCoinType.Equals("instagram"))
 			{
 				// The reward amount comes from the local PrepareFreeCoin values, not from this
@@ -688,11 +688,11 @@ public partial class RecieveWsCommand : MonoBehaviour
     public void ClaimNotificationAnswer(JsonData jsonData)
     {
 		PrepareMainMenu prepareMainMenu = GameObject.FindGameObjectWithTag("MainMenuInfo").GetComponent<PrepareMainMenu>();
-		if (((JsonData)jsonData["result"]).ToString().ToLower() == "true")
+		if (jsonData["result"].ToString().ToLower() == "true")
         {
 			// int.Parse throws on a non-integer coin value, which skips the analytics, the profile
 			// refresh and the popup.
-			int coinNumber = int.Parse(((JsonData)jsonData["coin"]).ToString());
+			int coinNumber = int.Parse(jsonData["coin"].ToString());
 			GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, AnalyticEvents.GameCurrency, coinNumber, "Notification", "claim");
 			if (PrepareMainMenu.CanUseFireBase && WebSocketTest.IsRelease)
 			{

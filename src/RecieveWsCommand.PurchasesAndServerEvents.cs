@@ -54,25 +54,25 @@ public partial class RecieveWsCommand : MonoBehaviour
             }
             if (WebSocketTest.IsRelease)
             {
-                Dictionary<string, string> articleParamsAvatarUsed;
+                Dictionary<string, string> articleParams;
                 string idLocal;
-                articleParamsAvatarUsed = new Dictionary<string, string>();
-                articleParamsAvatarUsed.Add("value", jsonData["purchasedAvatar"]["price"].ToString());
+                articleParams = new Dictionary<string, string>();
+                articleParams.Add("value", jsonData["purchasedAvatar"]["price"].ToString());
                 idLocal = "Avatar" + jsonData["purchasedAvatar"]["id"].ToString();
-                articleParamsAvatarUsed.Add("id", idLocal.ToString());
-                Flurry.LogEvent("SinkCoin", articleParamsAvatarUsed);
+                articleParams.Add("id", idLocal);
+                Flurry.LogEvent("SinkCoin", articleParams);
             }
 
             // Second Flurry event carries only the bare avatar id, separate from the SinkCoin
             // event above.
             if (WebSocketTest.IsRelease)
             {
-                Dictionary<string, string> articleParamsAvatarUsed;
+                Dictionary<string, string> articleParams;
                 string id;
-                articleParamsAvatarUsed = new Dictionary<string, string>();
+                articleParams = new Dictionary<string, string>();
                 id = jsonData["purchasedAvatar"]["id"].ToString();
-                articleParamsAvatarUsed.Add("id", id.ToString());
-                Flurry.LogEvent("avatar_purchased", articleParamsAvatarUsed);
+                articleParams.Add("id", id);
+                Flurry.LogEvent("avatar_purchased", articleParams);
             }
         }
     }
@@ -102,7 +102,7 @@ public partial class RecieveWsCommand : MonoBehaviour
                 string id;
                 articleParamsAvatarUsed = new Dictionary<string, string>();
                 id = jsonData["avatar"].ToString();
-                articleParamsAvatarUsed.Add("id", id.ToString());
+                articleParamsAvatarUsed.Add("id", id);
                 Flurry.LogEvent("avatar_used", articleParamsAvatarUsed);
             }
         }
@@ -124,10 +124,8 @@ public partial class RecieveWsCommand : MonoBehaviour
                 if (WebSocketTest.IsRelease)
                 {
                     Dictionary<string, string> articleParams;
-                    string packIdString;
                     articleParams = new Dictionary<string, string>();
-                    packIdString = "packId";
-                    articleParams.Add(packIdString, packId + "");
+                    articleParams.Add("packId", packId + "");
 
                     Flurry.LogEvent("permChat:inGame:Purchased", articleParams);
                 }
@@ -148,10 +146,8 @@ public partial class RecieveWsCommand : MonoBehaviour
                 if (WebSocketTest.IsRelease)
                 {
                     Dictionary<string, string> articleParams;
-                    string packIdString;
                     articleParams = new Dictionary<string, string>();
-                    packIdString = "packId";
-                    articleParams.Add(packIdString, packId + "");
+                    articleParams.Add("packId", packId + "");
 
                     Flurry.LogEvent("permChat:chatShop:Purchased", articleParams);
                 }
@@ -164,17 +160,14 @@ public partial class RecieveWsCommand : MonoBehaviour
             GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, AnalyticEvents.GameCurrency, price, "Sticker", stickerType + packId);
             if (WebSocketTest.IsRelease)
             {
-                Dictionary<string, string> articleParamsAvatarUsed;
+                Dictionary<string, string> articleParams;
                 string idLocal;
-                articleParamsAvatarUsed = new Dictionary<string, string>();
+                articleParams = new Dictionary<string, string>();
 
-                string stickerPriceString;
-                stickerPriceString = "value";
-
-                articleParamsAvatarUsed.Add(stickerPriceString, price + "");
+                articleParams.Add("value", price + "");
                 idLocal = "Sticker" + packId;
-                articleParamsAvatarUsed.Add("id", idLocal.ToString());
-                Flurry.LogEvent("SinkCoin", articleParamsAvatarUsed);
+                articleParams.Add("id", idLocal);
+                Flurry.LogEvent("SinkCoin", articleParams);
             }
         }
         else
@@ -197,10 +190,8 @@ public partial class RecieveWsCommand : MonoBehaviour
                         if (WebSocketTest.IsRelease)
                         {
                             Dictionary<string, string> articleParams;
-                            string packIdString;
                             articleParams = new Dictionary<string, string>();
-                            packIdString = "packId";
-                            articleParams.Add(packIdString, packId + "");
+                            articleParams.Add("packId", packId + "");
                             Flurry.LogEvent("permChat:inGame:noCoinToPurchase", articleParams);
                         }
                     }
@@ -266,12 +257,12 @@ public partial class RecieveWsCommand : MonoBehaviour
             }
             if (WebSocketTest.IsRelease)
             {
-                Dictionary<string, string> articleParamsAvatarUsed;
+                Dictionary<string, string> articleParams;
                 string id;
-                articleParamsAvatarUsed = new Dictionary<string, string>();
+                articleParams = new Dictionary<string, string>();
                 id = jsonData["offer"].ToString();
-                articleParamsAvatarUsed.Add("current_offer", id.ToString());
-                Flurry.LogEvent("offer_timerStarted", articleParamsAvatarUsed);
+                articleParams.Add("current_offer", id);
+                Flurry.LogEvent("offer_timerStarted", articleParams);
             }
         }
     }

@@ -475,7 +475,7 @@ public class MatchTests
                     Assert.Equal(accept ? "no RectTransform on an active AfterGameMenuCanvas" : "AfterGameMenuCanvas", Active(g, "AfterGameMenuCanvas"));
                     if (!accept) g.Do("press BackToMenuGameObject", "until 10 RoomNameText");
                 }
-            }, "\"acceptDoubleUntilBehindBy\": 0.25", "\"acceptDoubleUntilBehindBy\": -1");
+            }, Takes + "0.25", Takes + "-1");
         }
     }
 

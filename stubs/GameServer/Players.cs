@@ -718,7 +718,7 @@ namespace GameServer
                 "medals", O("general1", 0, "general2", 0, "general3", 0, "state1", 0, "state2", 0, "state3", 0, "league1", 0, "league2", 0, "league3", 0),
                 "state", O("registerText", Str(lb, "registerText"), "state", p.State, "canChange", "true", "changeText", Str(lb, "changeText")),
                 "adWatch", adWatch, "dailyType", Str(Data, "dailyType", "oldDaily"), "getSpinner", spinner,
-                "board", ((Dictionary<string, object>)Leaderboard(p, "")["board"]));
+                "board", Leaderboard(p, "")["board"]);
         }
 
         // The step-by-step video ads: [coins, "1" once watched today] per step.
