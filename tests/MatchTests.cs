@@ -80,6 +80,8 @@ public class MatchTests
 
     static void StartMatch(Live g, int room)
     {
+        // The room's name shows from the last menu at once; its fee, and its button's listener, only with the menu's data.
+        g.Until(10, "EnterCoinImage/Text");
         g.Do("press Room" + room + "/RoomButton");
         g.Until(10, "VsStatusText: Opponent found!");
         g.Do("wait 0.3");
