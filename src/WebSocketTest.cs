@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Net.Security;
 using System.Threading;
 using Dispatcher;
 using GameAnalyticsSDK;
@@ -173,15 +174,19 @@ public class WebSocketTest : MonoBehaviour
         }
         else if (MarketName.Equals(MarketNameEnum.itunes) && !ClientTimeZone.Equals("3:30"))
         {
-            ws = new WebSocket("ws://us" + serverAddress + ".gameserver-global.example:80/?ID=" + deviceId);
+            ws = new WebSocket("wss://us" + serverAddress + ".gameserver-global.example:443/?ID=" + deviceId);
         }
         else if ((ClientTimeZone.Equals("3:30") && AmIKharej == false) || CurrentMarketName.Equals(CafeBazaarMarketName) || CurrentMarketName.Equals(MyketMarketName))
         {
-            ws = new WebSocket("ws://" + serverAddress + ".gameserver.example:80/?ID=" + deviceId);
+            ws = new WebSocket("wss://" + serverAddress + ".gameserver.example:443/?ID=" + deviceId);
         }
         else
         {
-            ws = new WebSocket("ws://en" + serverAddress + ".gameserver-global.example:80/?ID=" + deviceId);
+            ws = new WebSocket("wss://en" + serverAddress + ".gameserver-global.example:443/?ID=" + deviceId);
+        }
+        if (ws.IsSecure)
+        {
+            ws.SslConfiguration.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => errors == SslPolicyErrors.None;
         }
     
 
